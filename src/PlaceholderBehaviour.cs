@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour; attaching it adds no behaviour.
+/// </summary>
+public class PlaceholderBehaviour : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+}
