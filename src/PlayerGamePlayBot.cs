@@ -146,7 +146,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
             return;
         }
         indexQuestionOnClient = 0;
-        playerSocre.CallCmdResetScore();
+        playerSocre.CmdResetScore();
         InvokeRepeating("StartLoadQuestion", 0.1f, 1.0f);
     }
     [Client]
@@ -199,7 +199,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
 
     public void ClientNextQuestion()
     {
-        CallRpcNextQuestion();
+        RpcNextQuestion();
     }
 
     [ClientRpc]
@@ -214,7 +214,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
             {
                 indexQuestionOnClient++;
 
-                CallCmdUpdateIndexLocalPlayer(indexQuestionOnClient);
+                CmdUpdateIndexLocalPlayer(indexQuestionOnClient);
                 print("indexQuestion");
                 GameOver();
             }
@@ -227,7 +227,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
     }
     public void ClienStopGamePlay()
     {
-        CallRpcStopGamePlay();
+        RpcStopGamePlay();
     }
 
     [ClientRpc]
@@ -289,10 +289,10 @@ public class PlayerGamePlayBot : NetworkBehaviour
         }
         UIManagerGamePlay.instance.ErrorPopUp("การค้นหาล้มเหลว โปรดลองใหม่อีกครั้ง", 10);
         UIManagerGamePlay.instance.ShowStartGame();
-        CallCmdUpdateLoad(false);
+        CmdUpdateLoad(false);
         isLoaded = false;
         indexQuestionOnClient = 0;
-        CallCmdSetIndexLocalPlayer(0);
+        CmdSetIndexLocalPlayer(0);
         IsGameStart = false;
     }
 
@@ -330,7 +330,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
             yield return www;
 
             Dictionary<string, object> dic = new Dictionary<string, object>();
-            dic = MiniJSON.Json.Deserialize(www.text) as Dictionary<string, object>;
+            dic = Facebook.MiniJSON.Json.Deserialize(www.text) as Dictionary<string, object>;
 
             List<object> dbResult = new List<object>();
             dbResult = dic["result"] as List<object>;
@@ -340,9 +340,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
                 Dictionary<string, object> newDic = new Dictionary<string, object>();
                 newDic = dbResult[i] as Dictionary<string, object>;
 
-                QuestionList container = new QuestionList();
-                container.questionId = newDic["question_id"].ToString();
-                container.imageSize = newDic["image_size"].ToString();
+                QuestionList container = new QuestionList(null, newDic["question_id"].ToString(), null, null, null, null, null, null, null, null);
                 container.image = newDic["image"].ToString();
                 container.question = newDic["question"].ToString();
                 container.choice2 = newDic["choice_2"].ToString();
@@ -350,7 +348,6 @@ public class PlayerGamePlayBot : NetworkBehaviour
                 container.choice4 = newDic["choice_4"].ToString();
                 container.choice5 = newDic["choice_5"].ToString();
                 container.answer = newDic["answer"].ToString();
-                container.score = newDic["score"].ToString();
 
                 questionList.Add(container);
             }
@@ -372,7 +369,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
         {
             if (imageList.Count >= 10)
             {
-                CallCmdUpdateLoad(true);
+                CmdUpdateLoad(true);
                 doloop = false;
                 yield return null;
             }
@@ -522,7 +519,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
         {
             IsNextAnswer = true;
             answered = true;
-            CallCmdUpdateAnswered(true);
+            CmdUpdateAnswered(true);
             string answerPlayer = bt.GetComponentInChildren<Text>().text.ToString();
 
             if (indexQuestionOnClient > 9)
@@ -533,7 +530,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
 
             if (answerPlayer == questionList[indexQuestionOnClient].answer)
             {
-                CallCmdUpdateAnswerLocalPlayer(1);
+                CmdUpdateAnswerLocalPlayer(1);
                 bt.GetComponent<ChoiceControl>().Correct();
                 playerSocre.SetScoreFromGamePlay((ObscuredFloat)(int)countDownQuestion);
 
@@ -547,7 +544,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
 
                 bt.GetComponent<ChoiceControl>().Wrong();
 
-                CallCmdUpdateAnswerLocalPlayer(2);
+                CmdUpdateAnswerLocalPlayer(2);
             }
             uiGamePlay.CheckPlayerAnswer(questionList[indexQuestionOnClient].answer);
 
@@ -569,8 +566,8 @@ public class PlayerGamePlayBot : NetworkBehaviour
         countDownQuestion = 13f;
         UIManagerGamePlay.instance.ShowNextQuestion();
         indexQuestionOnClient++;
-        CallCmdUpdateIndexLocalPlayer(indexQuestionOnClient);
-        CallCmdUpdateAnswerLocalPlayer(0);
+        CmdUpdateIndexLocalPlayer(indexQuestionOnClient);
+        CmdUpdateAnswerLocalPlayer(0);
         GenerateRandomPosition();
         IsNextAnswer = false;
     }
@@ -695,7 +692,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
     [Command]
     public void CmdPlayerExitAlone()
     {
-        CallRpcTellOtherPlayerGiveUp();
+        RpcTellOtherPlayerGiveUp();
         playerRoom.InitNewRoom(null);
         GetComponent<NetworkIdentity>().RebuildObservers(false);
         NetworkMasterServer.instance.RemovePlayerGiveUp(this.gameObject);

@@ -5,7 +5,7 @@ public class PlayerProfileScore : MonoBehaviour {
 	/// <summary>
 	/// Placeholder widget for one player's picture, name and score; initial has no body.
 	/// </summary>
-	public Images profileImage;
+	public Image profileImage;
 	public Text profileName;
 	public Text profileScore;
 	public string playerUniqueName;	

@@ -1,0 +1,34 @@
+using System.IO;
+using System.Xml.Serialization;
+
+/// <summary>
+/// The signed-in player's profile as a plain record that can be written out as XML.
+/// </summary>
+public class GameDataProfile {
+
+	public string faceBookId;
+	public string faceBookName;
+	public string faceBookFirstName;
+	public string playerNickName;
+
+	/// <summary>
+	/// Copies the profile from FacebookManager; without one the fields stay empty.
+	/// </summary>
+	public void Init(){
+		if (FacebookManager.Instance == null)
+			return;
+
+		faceBookId = FacebookManager.Instance.faceBookId;
+		faceBookName = FacebookManager.Instance.faceBookName;
+		faceBookFirstName = FacebookManager.Instance.faceBookFirstName;
+		playerNickName = FacebookManager.Instance.faceBookPlayerNickName;
+	}
+
+	public string GetXML(){
+		XmlSerializer serializer = new XmlSerializer(typeof(GameDataProfile));
+		using (StringWriter writer = new StringWriter()) {
+			serializer.Serialize(writer, this);
+			return writer.ToString();
+		}
+	}
+}
