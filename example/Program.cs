@@ -73,17 +73,21 @@ public static class Commands
 		}
 	}
 
-	/// <summary>Target.Method [arg], as a UI button's click calls a public method.</summary>
+	/// <summary>Target.Method [arg], as a UI button's click calls a public method; a method of
+	/// several parameters takes as many space-separated words.</summary>
 	static void Call(string target, string arg)
 	{
 		int dot = target.LastIndexOf('.');
 		if (dot < 0) throw new ArgumentException("unknown command " + target);
 		string name = target.Substring(dot + 1);
+		string[] words = arg == null ? new string[0] : arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		foreach (Component c in Targets(target.Substring(0, dot))) {
-			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-				.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == (arg == null ? 0 : 1));
+			MethodInfo[] methods = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance);
+			MethodInfo m = methods.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == (arg == null ? 0 : 1))
+				?? methods.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == words.Length);
 			if (m == null) continue;
-			object[] args = arg == null ? new object[0] : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+			string[] values = m.GetParameters().Length == 1 ? new[] { arg } : words;
+			object[] args = m.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
 			object result = m.Invoke(c, args);
 			if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
 			return;
@@ -144,6 +148,8 @@ public static class Commands
 		if (typeof(Component).IsAssignableFrom(type)) return Find(value)?.GetComponent(type);
 		if (type == typeof(string)) return value;
 		if (type.IsEnum) return Enum.Parse(type, value, true);
+		MethodInfo fromFloat = type.GetMethod("op_Implicit", new[] { typeof(float) });
+		if (fromFloat != null) return fromFloat.Invoke(null, new object[] { float.Parse(value, CultureInfo.InvariantCulture) });
 		return System.Convert.ChangeType(value, Nullable.GetUnderlyingType(type) ?? type, CultureInfo.InvariantCulture);
 	}
 

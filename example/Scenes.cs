@@ -15,13 +15,15 @@ public static class Scenes
 {
 	// The Inspector values of scene 0; the hosts are reached through the WWW host setting.
 	public const string MainUrl = "https://quiz-api.example/api.php";
+	// LoadURLManager2 loads a second URL file from this value before the first file replaces it.
+	public const string UrlFile2 = "https://config.example/urlgameplay.txt";
 	public const int Topics = 6;
 
 	// Fields the game sets itself at run time; a scene leaves them empty.
 	static readonly HashSet<string> runtimeFields = new HashSet<string> {
 		"localPlayerObject", "playerGamePlay", "playerGamePlayerS", "playerInProfile", "netMasterClient",
 		"player", "playerObject", "uiGamePlay", "netIden", "uiTime", "imageNull", "client",
-		"playerZone1", "playerZone2", "playerZone3", "playerZone4", "popUpPrefab",
+		"playerZone1", "playerZone2", "playerZone3", "playerZone4",
 	};
 
 	public static void Register()
@@ -36,6 +38,7 @@ public static class Scenes
 		GameObject splash = Root("Splashscreen", typeof(Splashscreen));
 		GameObject data = Root("GameDataManager", typeof(GameDataManager));
 		url.GetComponent<URLManager>().mainURL = MainUrl;
+		url.GetComponent<URLManager>().imageURLGamePlay = UrlFile2;
 		url.GetComponent<URLManager>().splashscreen = splash.GetComponent<Splashscreen>();
 		Fill(splash.GetComponent<Splashscreen>());
 		Splashscreen sp = splash.GetComponent<Splashscreen>();
@@ -62,8 +65,20 @@ public static class Scenes
 		}
 		Fill(uim);
 		Child(uim.inGamePlay, "countDownTimer", typeof(Text));
+		// The room's panels open inside the game panel; the countdown panel holds its number and the
+		// four seats that SetUpProfile fills when it opens.
+		foreach (GameObject p in new[] { uim.searchInGamePlay, uim.inGamePlay, uim.afterInGamePlay, uim.countWaitingTime })
+			p.transform.SetParent(uim.gamePanel.transform);
+		uim.countWaitingTimeText.transform.SetParent(uim.countWaitingTime.transform);
+		SetUpProfile seats = uim.countWaitingTime.AddComponent<SetUpProfile>();
+		for (int i = 1; i <= 4; i++) {
+			seats.profile.Add(Child(uim.countWaitingTime, "seat" + i, typeof(SetPlayerProfile)).GetComponent<SetPlayerProfile>());
+			Fill(seats.profile[i - 1]);
+			seats.nickName.Add(seats.profile[i - 1].playerNickName);
+		}
 		uim.hidenUI = new[] { uim.nickNamePanel, uim.categoryPanel, uim.gamePanel, uim.rankingPanel,
-			uim.uiRanking, uim.friendPanel, uim.moreGamePanel, uim.GuestLoginToFbPanel };
+			uim.uiRanking, uim.friendPanel, uim.moreGamePanel, uim.GuestLoginToFbPanel, uim.loginPanel };
+		uim.loginButtons.transform.SetParent(uim.loginPanel.transform);
 		roots.Add(ui);
 
 		GameObject icons = Root("GetGameIcon", typeof(GetGameIcon));
@@ -80,19 +95,83 @@ public static class Scenes
 		roots.Add(icons);
 
 		foreach (Type t in new[] { typeof(FacebookManager), typeof(GetNickName), typeof(RankingManager),
-			typeof(UIPopUp), typeof(GameSoundManager), typeof(SetUpNickNamePopUp) })
+			typeof(UIPopUp), typeof(GameSoundManager) })
 			roots.Add(Root(t.Name, t));
-		// The end-of-match panel and the more-games panel hold their own scripts.
-		foreach (Type t in new[] { typeof(GetScore1010), typeof(RankingPlayerProfileScore), typeof(UiShowAnswer) })
-			Fill(Child(uim.rankingPanel, t.Name, t).GetComponent(t));
+		// The end-of-match panels and the more-games panel hold their own scripts: the ranking panel
+		// its four player rows, the answers page that ShowEndGamePlay opens its ten question rows.
+		Child(uim.rankingPanel, "GetScore1010", typeof(GetScore1010));
+		RankingPlayerProfileScore ranking = Child(uim.rankingPanel, "RankingPlayerProfileScore", typeof(RankingPlayerProfileScore)).GetComponent<RankingPlayerProfileScore>();
+		for (int i = 1; i <= 4; i++)
+			ranking.profile.Add(Child(ranking.gameObject, "profile" + i, typeof(PlayerProfileScore)).GetComponent<PlayerProfileScore>());
+		UiShowAnswer answers = Child(uim.afterGamePlayPanel, "UiShowAnswer", typeof(UiShowAnswer)).GetComponent<UiShowAnswer>();
+		for (int i = 1; i <= 10; i++) {
+			GameObject row = Child(answers.gameObject, "answer" + i);
+			answers.listAnswer.Add(new UiListAnswer { question = Child(row, "question", typeof(Text)).GetComponent<Text>(), answer = Child(row, "answer", typeof(Text)).GetComponent<Text>() });
+		}
 		Fill(Child(uim.moreGamePanel, "MoreGameUI", typeof(MoreGameUI)).GetComponent<MoreGameUI>());
 
 		GameObject net = Root("NetworkManager", typeof(NetworkManager), typeof(NetworkMasterClient));
 		net.GetComponent<NetworkManager>().playerPrefab = PlayerPrefab();
 		roots.Add(net);
 
+		// Inspector values: the notice file; the more-games popup's own name in the popup file, its
+		// open grid and the game button prefab.
+		uim.urlTextConnect = "https://quiz-api.example/notice.txt";
+		UIPopUp popUp = roots.Find(r => r.name == "UIPopUp").GetComponent<UIPopUp>();
+		popUp.gameName = "Fan Quiz";
+		popUp.popUpGrid = Child(popUp.gameObject, "popUpGrid");
+		popUp.popUpPrefab = Root("ButtonGameLink", typeof(Image), typeof(ButtonGameLink));
+		popUp.popUpPrefab.GetComponent<ButtonGameLink>().gameImage = popUp.popUpPrefab.GetComponent<Image>();
+		EngineHost.Prefab(popUp.popUpPrefab);
+
+		// The nickname panel: its grid (GetNickName shows child i per nickname) sized by
+		// GetPrefabActive, the save panel the entries share, and the nickname popup. (Below: the
+		// profile's nickname label is the one GetNickNameOneTime fills.)
+		GetNickName gn = roots.Find(r => r.name == "GetNickName").GetComponent<GetNickName>();
+		gn.guestNickName = "มือใหม่";
+		gn.nicknameGrid = Child(uim.nickNamePanel, "nicknameGrid", typeof(GetPrefabActive));
+		gn.getPrefabActive = gn.nicknameGrid.GetComponent<GetPrefabActive>();
+		GameObject save = Child(uim.nickNamePanel, "changeNickName", typeof(SetNewNickname));
+		save.SetActive(false);
+		for (int i = 1; i <= 10; i++) {
+			GameObject entry = Child(gn.nicknameGrid, "nickname" + i, typeof(PlayerNickName));
+			entry.GetComponent<PlayerNickName>().changeNickName = save;
+			entry.SetActive(false);
+		}
+		Child(uim.nickNamePanel, "SetUpNickNamePopUp", typeof(SetUpNickNamePopUp)).SetActive(false);
+
+		// The ranking grids in the panels that show them: RankingManager reads WorldRank's rows and
+		// FacebookManager FriendRank's; the other two lists are Inspector values. WorldRankControl
+		// loads the world ranking when its panel opens; CountChildActive sizes the friends' grid.
+		RankingManager rm = roots.Find(r => r.name == "RankingManager").GetComponent<RankingManager>();
+		FacebookManager fm = roots.Find(r => r.name == "FacebookManager").GetComponent<FacebookManager>();
+		RankingRows(rm.WorldRank = Child(uim.worldRankingPanel, "WorldRank"));
+		rm._playerRanking = RankingRows(rm.FriendRank = Child(uim.friendRankingPanel, "FriendRank"));
+		rm._playerGRankingInGame = RankingRows(rm.PlayerGRankingInGame = Child(uim.entryFriend, "PlayerGRankingInGame"));
+		RankingRows(fm.FriendRank = Child(uim.friendPanel, "FriendRank"));
+		fm.countChildActive = fm.FriendRank.AddComponent<CountChildActive>();
+		uim.worldRankingPanel.AddComponent<WorldRankControl>().rankManager = rm;
+
 		foreach (GameObject root in roots) FillTree(root);
+		fm.getNickName.playerNickName = fm.playerNickName;
 		Activate(roots.ToArray());
+	}
+
+	/// <summary>Eight PlayerRanking rows in the grid, each with its own three topic icons.</summary>
+	static List<PlayerRanking> RankingRows(GameObject grid)
+	{
+		var rows = new List<PlayerRanking>();
+		for (int i = 0; i < 8; i++) {
+			PlayerRanking row = Child(grid, "row" + (i + 1), typeof(PlayerRanking)).GetComponent<PlayerRanking>();
+			for (int k = 1; k <= 3; k++) {
+				GameObject icon = Child(row.gameObject, "iconImage" + k, typeof(Image), typeof(IconGameLink));
+				icon.GetComponent<IconGameLink>().imageTexture = icon.GetComponent<Image>();
+				typeof(PlayerRanking).GetField("icon" + k).SetValue(row, icon.GetComponent<IconGameLink>());
+				typeof(PlayerRanking).GetField("iconImage" + k).SetValue(row, icon.GetComponent<Image>());
+			}
+			rows.Add(row);
+		}
+		return rows;
 	}
 
 	/// <summary>The networked player object: tagged Player, with its identity and the four scripts.</summary>
@@ -142,6 +221,11 @@ public static class Scenes
 			if (value is Text[] texts) {
 				for (int i = 0; i < texts.Length; i++)
 					if (texts[i] == null) texts[i] = Child(c.gameObject, f.Name + i, typeof(Text)).GetComponent<Text>();
+				continue;
+			}
+			if (value is GameObject[] buttons) {
+				for (int i = 0; i < buttons.Length; i++)
+					if (buttons[i] == null) buttons[i] = Child(c.gameObject, f.Name + i, typeof(Image));
 				continue;
 			}
 			if (value is UnityEngine.Object o ? o != null : value != null) continue;

@@ -283,12 +283,6 @@ public class GetGameIcon : MonoBehaviour {
 	/// </summary>
 	int IntParseFast(string value)
 	{
-		int result = 0;
-		for (int i = 0; i < value.Length; i++)
-		{
-			char letter = value[i];	
-			result = 10 * result + (int)(char.GetNumericValue(letter));
-		}
-		return result;
+		return HelperClass.IntParseFast(value);
 	}
 }

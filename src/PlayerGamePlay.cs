@@ -581,6 +581,8 @@ public partial class PlayerGamePlay : NetworkBehaviour {
         CmdUpdateLoad(false);
         UIManagerGamePlay.instance.OpenEndGamePlay();
         GameSoundManager.instance.StopSoundBMG();
+        StartCoroutine(playerSocre.AddScore(playerSocre.playerScoreFloat));
+        GetGameIcon.instance.AddScoreToMenuTopic((UIManagerGamePlay.instance.playerScoreFloatinSubject + playerSocre.playerScoreFloat).ToString());
 
         GoogleAnalyticsV4.instance.LogScreen("End " + playerRoom.roomType + " Scene");
     }

@@ -79,6 +79,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
     public override void OnStartLocalPlayer()
     {
         netIden = gameObject.GetComponent<NetworkIdentity>();
+        uiGamePlay = UIManagerGamePlay.instance;
         uniqueNumbers2 = new List<int>(10);
         finishedList2 = new List<int>(10);
 
@@ -343,6 +344,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
                 QuestionList container = new QuestionList(null, newDic["question_id"].ToString(), null, null, null, null, null, null, null, null);
                 container.image = newDic["image"].ToString();
                 container.question = newDic["question"].ToString();
+                container.choice1 = newDic["choice_1"].ToString();
                 container.choice2 = newDic["choice_2"].ToString();
                 container.choice3 = newDic["choice_3"].ToString();
                 container.choice4 = newDic["choice_4"].ToString();
@@ -351,7 +353,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
 
                 questionList.Add(container);
             }
-            setPicture(questionList[indexQuestionOnClient].image);
+            for (int i = 0; i < questionList.Count; i++) setPicture(questionList[i].image);
         }
 
         StartCoroutine(StartCheckLoadAllDone());

@@ -566,6 +566,7 @@ public class PlayerScore : NetworkBehaviour {
         form.AddField("type", "add_score");
         form.AddField("id_facebook", FacebookManager.Instance.faceBookId);
         form.AddField("score", add_ScorePlayer.ToString("0"));
+        form.AddField("subject", UIManagerGamePlay.instance.jointGameType);
 
         using (WWW www = new WWW(url, form))
         {

@@ -62,8 +62,6 @@ public class RankingManager:MonoBehaviour
 		float delay = 300;
 		while (true)
 		{
-			// The countdown is re-read from FacebookManager every frame, so the local decrement
-			// only matters within the frame it is made in.
 			countdownSec = FacebookManager.Instance.countdownSec;
 			if (delay > 0) // after load room
 			{
@@ -74,7 +72,7 @@ public class RankingManager:MonoBehaviour
 			}
 			if (countdownSec > 0) // reset time
 			{
-				countdownSec -= Time.deltaTime;
+				countdownSec = FacebookManager.Instance.countdownSec -= Time.deltaTime;
 				// The reset moment is detected here: the player's displayed score and rank drop to
 				// zero, and the short delay schedules a fresh reset-time request.
 				if (countdownSec <= 0)
@@ -126,6 +124,7 @@ public class RankingManager:MonoBehaviour
 
 	public void LoadGetTimeReset()
 	{
+		StartCoroutine(_LoadGetTimeReset());
 	}
 
 	IEnumerator _LoadGetTimeReset()
@@ -349,6 +348,9 @@ public class RankingManager:MonoBehaviour
 		// When the user isn't logged in, sharing starts sign-in instead.
 		if (FB.IsLoggedIn)
 		{
+			FB.FeedShare(string.Empty, new Uri("https://quiz-mobile.example"),
+				FacebookManager.Instance.playerName.text + " อันดับ " + FacebookManager.Instance.playerRank.text + " ได้ " + FacebookManager.Instance.playerScore.text + " คะแนน",
+				"QUIZSTUDIO", string.Empty, new Uri(URLManager.instance.imageURL + urlFbShare), string.Empty, ShareCallback);
 		}
 		else {FacebookManager.Instance.FBloginScore();}
 	}

@@ -107,6 +107,8 @@ public class UIPopUp : MonoBehaviour {
 					for (int i = createCount; i < popUpGrid.transform.childCount; i++) {
 						Destroy (popUpGrid.transform.GetChild (i).gameObject);
 					}
+					yield return null;
+					CheckChild ();
 				} else {
 					print ("invalid data");
 					OpenPopUPoffline ();

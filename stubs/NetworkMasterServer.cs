@@ -14,9 +14,10 @@ public class NetworkMasterServer : MonoBehaviour
     public int masterServerPort = 7777;
     public GameObject playerPrefab;                 // the bots' prefab; NetworkManager's player prefab when unset
 
-    // Timing, in seconds, read from PlayerGamePlay: the client counts 5 s down (CountWaitinTime, the
-    // game starts at the fourth tick), a question's timer runs 14 s (countDownQuestion = 13 + 1), and
-    // each next question starts 2 s after RpcNextQuestion (GoNextAnswer). One spare second each.
+    // Timing, in seconds, read from PlayerGamePlay: after RpcStartGamePlay the first question's timer
+    // starts 4 s later (CountWaitinTime counts 5 down once a second) and runs 14 s (countDownQuestion =
+    // 13 + 1); after RpcNextQuestion the next timer starts 2 s later (GoNextAnswer) and runs 14 s.
+    // One spare second each, so the client shows every question to its end.
     public float waitForPlayers = 3f;
     public float loadTimeout = 30f;
     public float firstQuestionTime = 19f;
@@ -97,7 +98,7 @@ public class NetworkMasterServer : MonoBehaviour
 
         GameObject[] seated = room.playerName.ToArray();
         ForEachSeat(room, p => p.GetComponent<PlayerRoom>().InitNewRoom(room));
-        ForEachSeat(room, p => p.GetComponent<PlayerGamePlay>().ClientRpcLoadGamePlay());
+        Drive(room, g => g.ClientRpcLoadGamePlay(), b => b.RpcLoadGamePlay());
 
         for (float waited = 0; !AllLoaded(room); waited += 0.5f)
         {
@@ -121,15 +122,15 @@ public class NetworkMasterServer : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
         }
 
-        ForEachSeat(room, p => p.GetComponent<PlayerGamePlay>().ClientRpcStartGamePlay());
+        Drive(room, g => g.ClientRpcStartGamePlay(), b => b.RpcStartGamePlay());
         yield return StartCoroutine(Hold(room, firstQuestionTime));
         for (int q = 1; q < questions && rooms.Contains(room); q++)
         {
-            ForEachSeat(room, p => p.GetComponent<PlayerGamePlay>().ClientNextQuestion());
+            Drive(room, g => g.ClientNextQuestion(), b => b.ClientNextQuestion());
             yield return StartCoroutine(Hold(room, questionTime));
         }
         if (!rooms.Contains(room)) yield break;
-        ForEachSeat(room, p => p.GetComponent<PlayerGamePlay>().ClienStopGamePlay());
+        Drive(room, g => g.ClienStopGamePlay(), b => b.ClienStopGamePlay());
         rooms.Remove(room); // each bot destroys itself ten seconds later (PlayerGamePlay.DestroyBot)
         foreach (GameObject p in seated) bots.Remove(p);
     }
@@ -153,11 +154,21 @@ public class NetworkMasterServer : MonoBehaviour
         }
     }
 
+    // A player object whose script is PlayerGamePlayBot instead of PlayerGamePlay gets that script's calls.
+    void Drive(GameRoomsNormal room, System.Action<PlayerGamePlay> call, System.Action<PlayerGamePlayBot> botScript)
+    {
+        ForEachSeat(room, p =>
+        {
+            if (p.GetComponent<PlayerGamePlay>() != null) call(p.GetComponent<PlayerGamePlay>());
+            else botScript(p.GetComponent<PlayerGamePlayBot>());
+        });
+    }
+
     bool AllLoaded(GameRoomsNormal room)
     {
         foreach (GameObject p in room.playerName)
         {
-            if (p != null && !p.GetComponent<PlayerGamePlay>().isLoaded) return false;
+            if (p != null && !(p.GetComponent<PlayerGamePlay>() != null ? p.GetComponent<PlayerGamePlay>().isLoaded : p.GetComponent<PlayerGamePlayBot>().isLoaded)) return false;
         }
         return true;
     }

@@ -50,6 +50,22 @@ namespace UnityEngine.Networking
             finally { context = old; }
         }
 
+        // The engine sends a [ClientRpc] call to the clients, so its body runs on the client side even
+        // when server code calls it: in server context, a [ClientRpc] method on the stack above the
+        // latest Run means the client side.
+        public static bool ServerSide()
+        {
+            if (context != Server) return false;
+            foreach (var frame in new System.Diagnostics.StackTrace().GetFrames())
+            {
+                var m = frame.GetMethod();
+                if (m == null) continue;
+                if (m.DeclaringType == typeof(NetHost) && m.Name == nameof(Run)) return true;
+                if (m.IsDefined(typeof(ClientRpcAttribute), false)) return false;
+            }
+            return true;
+        }
+
         public static NetState State(NetworkIdentity id)
         {
             if (id is null) return null;
@@ -101,7 +117,7 @@ namespace UnityEngine.Networking
                 foreach (var action in batch)
                 {
                     try { action(); }
-                    catch (Exception e) { Debug.LogError(e.ToString()); }
+                    catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + " (in a network message handler)"); }
                 }
             }
             RunHooks();
@@ -157,7 +173,7 @@ namespace UnityEngine.Networking
                         seen[field] = value;
                         if (nb == null) continue;
                         try { Run(Client, () => hook.Invoke(nb, new[] { value })); }
-                        catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); }
+                        catch (TargetInvocationException e) { Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (in " + nb.GetType().Name + "." + hook.Name + ")"); }
                     }
                 }
             }

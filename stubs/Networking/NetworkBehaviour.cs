@@ -30,7 +30,7 @@ namespace UnityEngine.Networking
             {
                 var id = Identity;
                 if (id != null) return id.isServer;
-                return NetworkServer.active && NetHost.context == NetHost.Server;
+                return NetworkServer.active && NetHost.ServerSide();
             }
         }
         public bool isClient => Identity?.isClient ?? false;

@@ -16,14 +16,15 @@ namespace UnityEngine.Networking
         public NetworkConnection connectionToServer => State?.connectionToServer;
         public ReadOnlyCollection<NetworkConnection> observers => (State?.observers ?? new List<NetworkConnection>()).AsReadOnly();
 
-        // True while server code runs (handlers, commands, NetworkServer.RunAsServer) and, outside
-        // any side's code, for objects the server spawned without a client (bots).
+        // True while server code runs (handlers, commands, NetworkServer.RunAsServer; not the body of a
+        // [ClientRpc] it calls) and, outside any side's code, for objects the server spawned without a
+        // client (bots).
         public bool isServer
         {
             get
             {
                 if (!NetworkServer.active) return false;
-                if (NetHost.context == NetHost.Server) return true;
+                if (NetHost.context == NetHost.Server) return NetHost.ServerSide();
                 if (NetHost.context == NetHost.Client) return false;
                 var s = State;
                 return s != null && s.serverOnly;

@@ -1,0 +1,225 @@
+// The test scenes and the small components, tried as a developer does: `add`, `set` and typed calls.
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Serialization;
+using UnityEngine;
+using UnityEngine.Networking;
+using Xunit;
+
+public class ComponentTests
+{
+	[Fact]
+	public void ServerLogsEachConnectionAndClientSendsNetInit()
+	{
+		using (var run = new GameRun(start: false)) {
+			run.Do("add TestServertSide");
+			Assert.Contains("NetworkClient Send when not connected", run.Do("add TestClientSide"));
+			run.Do("set TestClientSide.iServerPort 8888");
+			string log = run.Do("TestClientSide.InitialiseClient") + run.Do("TestClientSide.InitialiseClient");
+			Assert.True(TestClientSide.Instance.client.isConnected);
+			Assert.Equal(2, log.Split('\n').Count(l => l.Trim() == "Client connected"));
+			// The server has no handler for 12: the message arrives and is reported unknown.
+			Assert.Contains("Unknown message ID 12", log);
+		}
+	}
+
+	[Fact]
+	public void NetInitResultAndRoomArraysRoundTrip()
+	{
+		var w = new NetworkWriter();
+		new NetInit { sNetVersion = -1, sMajorVersion = short.MinValue, sMinorVersion = 300, sPatchVersion = 4 }.Serialize(w);
+		new Result { iResult = int.MinValue }.Serialize(w);
+		var room = new MasterMsgTypes.Room { name = "r", comment = null, passwordProtected = true, playerLimit = -4, hostIp = "127.0.0.1", hostPort = 70000, connectionId = -1 };
+		Unity.GeneratedNetworkCode._WriteArrayRoom_None(w, new[] { room });
+		Unity.GeneratedNetworkCode._WriteArrayRoom_None(w, null);
+		Unity.GeneratedNetworkCode._WriteArrayRoom_None(w, new MasterMsgTypes.Room[0]);
+		var r = new NetworkReader(w);
+		var init = new NetInit();
+		init.Deserialize(r);
+		Assert.Equal(new short[] { -1, short.MinValue, 300, 4 }, new[] { init.sNetVersion, init.sMajorVersion, init.sMinorVersion, init.sPatchVersion });
+		var result = new Result();
+		result.Deserialize(r);
+		Assert.Equal(int.MinValue, result.iResult);
+		MasterMsgTypes.Room back = Assert.Single(Unity.GeneratedNetworkCode._ReadArrayRoom_None(r));
+		Assert.Equal(("r", "", true, -4, "127.0.0.1", 70000, -1), (back.name, back.comment, back.passwordProtected, back.playerLimit, back.hostIp, back.hostPort, back.connectionId));
+		Assert.Empty(Unity.GeneratedNetworkCode._ReadArrayRoom_None(r));
+		Assert.Empty(Unity.GeneratedNetworkCode._ReadArrayRoom_None(r));
+	}
+
+	[Fact]
+	public void TestTextRanksStartsAClientAndQuitsAfter240s()
+	{
+		using (var run = new GameRun(start: false)) {
+			run.Do("add NetworkManager");
+			run.Do("add _TestTEXT");
+			Assert.NotNull(NetworkManager.singleton.client);
+			var t = GameRun.Find<_TestTEXT>();
+			t.scorePlayer.AddRange(new[] { new TestRank { score = 10 }, new TestRank { score = 5 } });
+			run.Do("_TestTEXT.OnEnable");
+			Assert.Equal(new[] { 1, 0 }, t.scorePlayer.Select(s => s.rank));
+			run.Wait(238);
+			Assert.False(EngineHost.QuitRequested);
+			run.Wait(2);
+			Assert.True(EngineHost.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void ScorePostsPrintRepliesAndNicknameIsSaved()
+	{
+		using (var run = new GameRun()) {
+			string nickname = Backend.BackendData.FindUser("100000000000001").nickname;
+			run.Do("add TestAddScire");
+			Assert.Contains("\"nickname\":\"" + nickname + "\"", run.Do("TestAddScire.AddScore 120.5"));
+			run.Do("add TestLoadAddScore");
+			string log = run.Do("TestLoadAddScore.AddScore");
+			Assert.Matches("_rank\\d+\\r?\\n_rank" + Regex.Escape(nickname), log);
+			run.Do("add NickNameSaver");
+			run.Do("set NickNameSaver.test1 two\\nlines");
+			run.Do("NickNameSaver.OnEnable");
+			Assert.Contains("box1: \"two\\nlines\"", run.Screen);
+			Assert.Contains("box2: \"two\nlines\"", run.Screen.Replace("\r", ""));
+			run.Do("NickNameSaver.SaveNickName");
+			Assert.Equal("FFFFFFFFFFF", Backend.BackendData.FindUser("100000000000000").nickname);
+		}
+	}
+
+	[Fact]
+	public void TestLoadPngSizesSpritesAsTheDownloadedPngs()
+	{
+		using (var run = new GameRun()) {
+			run.Wait(20);
+			run.Do("add TestLoadPng");
+			run.Do("set TestLoadPng.url1 https://cdn.quiz.example/a.png?width=64&height=32");
+			run.Do("set TestLoadPng.url2 https://cdn.quiz.example/b.png?width=5");
+			run.Do("TestLoadPng.Start");
+			var png = GameRun.Find<TestLoadPng>();
+			Assert.Equal((64f, 32f), (png.bigImageSprite1.sprite.rect.width, png.bigImageSprite1.sprite.rect.height));
+			Assert.Equal((5f, 5f), (png.bigImageSprite2.sprite.rect.width, png.bigImageSprite2.sprite.rect.height));
+			Assert.Null(png.bigImageSprite3.sprite);
+		}
+	}
+
+	[Fact]
+	public void PlayerListGameShufflesMakesIdsAndReachesTheBackendOnlyThroughTheHostSetting()
+	{
+		using (var run = new GameRun()) {
+			run.Wait(20);
+			run.Do("add PlayerListGame");
+			var list = GameRun.Find<PlayerListGame>();
+			Assert.Equal(Enumerable.Range(0, 6), list.finishedList4.OrderBy(n => n));
+			string id = list.randomRoomID();
+			Assert.Matches("^[0-9a-xA-Z]{10}$", id);
+			Assert.Equal(10, run.Do("PlayerListGame.SetUpRoomOnline 1 " + id).Split('\n').Count(l => l.StartsWith(" question ")));
+			System.Environment.SetEnvironmentVariable("WWW_HOST", null);
+			Assert.Contains("SetUpRoomOnline Cannot resolve destination host", run.Do("PlayerListGame.SetUpRoomOnline 1 " + id));
+		}
+	}
+
+	[Fact]
+	public void SortOrderFindPlayersNewObjectAndScoreDigits()
+	{
+		using (var run = new GameRun(start: false)) {
+			run.Do("add ssdsdsd");
+			var s = GameRun.Find<ssdsdsd>();
+			Assert.Equal(new[] { 3, 11, 12, 23, 26, 50 }, s.objListOrder);
+			new GameObject("p").tag = "Player";
+			Assert.Equal("Awake0\nOnEnable0\nStart0\n", run.Do("add TestNumber").Replace("\r", ""));
+			Assert.Equal(["p"], s.findPlayerOnServer.Select(g => g.name));
+			run.Do("set ssdsdsd.player TestNumber");
+			run.Do("ssdsdsd.NewObject");
+			Assert.NotNull(GameObject.Find("TestNumber(Clone)"));
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			run.Do("add ssssss");
+			run.Do("ssssss.FormGamePlay 1234567.8");
+			Assert.Equal("1,234,567", GameRun.Find<ssssss>().playerScoreText.text);
+		}
+	}
+
+	[Fact]
+	public void GetDataCopiesScoresToItsClones()
+	{
+		using (var run = new GameRun(start: false)) {
+			GameObject go = Scenes.Root("GetData", typeof(GetData));
+			var data = go.GetComponent<GetData>();
+			for (int i = 0; i < 2; i++) {
+				data.scorePlayer.Add(Scenes.Root("score" + i, typeof(PlayerFBProfile)));
+				data.scorePlayer[i].GetComponent<PlayerFBProfile>().playerScoreFloat = 10 + i;
+				data.cloneScorePlayer.Add(Scenes.Root("clone" + i, typeof(PlayerFBProfile)).GetComponent<PlayerFBProfile>());
+			}
+			data.DDDD = 7;
+			go.SetActive(true);
+			Assert.Equal(new[] { 10f, 11f }, data.cloneScorePlayer.Select(c => c.playerScoreFloat));
+			run.Wait(0.1f);
+			Assert.Equal(7f, data.scorePlayer[0].GetComponent<PlayerFBProfile>().playerScoreFloat);
+		}
+	}
+
+	[Fact]
+	public void ShowDebugToggleAndUIManagerChoiceSwap()
+	{
+		using (var run = new GameRun(start: false)) {
+			run.Do("add ShowDebug");
+			GameObject edit = GameRun.Find<ShowDebug>().showEdit;
+			run.Do("mouse 1");
+			Assert.True(edit.activeSelf);
+			run.Do("key L");
+			Assert.False(edit.activeSelf);
+			EngineHost.PressKey(KeyCode.L);
+			run.Do("mouse 1");
+			Assert.False(edit.activeSelf);
+
+			run.Do("add UIManager");
+			UIManager ui = GameRun.Find<UIManager>();
+			ui.buttonsChoice[0].transform.position = new Vector3(1, 2, 0);
+			ui.buttonsChoice[5].GetComponent<UnityEngine.UI.Image>().sprite = ui.choiceWrong;
+			run.Do("UIManager.NewPositionButton 0 5");
+			Assert.Equal(new Vector3(1, 2, 0), ui.buttonsChoice[5].transform.position);
+			Assert.Equal(Vector3.zero, ui.buttonsChoice[0].transform.position);
+			Assert.All(ui.buttonsChoice, b => Assert.Same(ui.choiceNormal, b.GetComponent<UnityEngine.UI.Image>().sprite));
+		}
+	}
+
+	[Fact]
+	public void ProfileAndNicknamePopUpShowWhatTheyAreGiven()
+	{
+		using (var run = new GameRun()) {
+			run.Wait(20);
+			run.Do("add TopPlayerProfile");
+			var top = GameObject.Find("TopPlayerProfile").GetComponent<TopPlayerProfile>();
+			run.Do("TopPlayerProfile.SetUpProfile 100000000000003");
+			Assert.Equal(128f, top.playerImage.sprite.rect.width);
+			run.Do("set TopPlayerProfile.fbId 100000000000002");
+			run.Do("TopPlayerProfile.SetUpProfileByFbId");
+			run.Wait(1);
+			Assert.Equal(Backend.BackendData.FindUser("100000000000002").first_name, top.playerName.text);
+			run.Do("set TopPlayerProfile.fbId");
+			run.Do("TopPlayerProfile.SetUpProfileByFbId");
+			run.Wait(1);
+			Assert.Equal(("imageDefaults", ""), (top.playerImage.sprite.name, top.playerName.text));
+
+			run.Do("add SetUpNickNamePopUp");
+			var popUp = GameObject.Find("SetUpNickNamePopUp");
+			run.Do("SetUpNickNamePopUp.SetUpData Bob Football 1,200");
+			Assert.Contains("nickName: \"Bob\"\n  msg_topic: \"Football\"\n  msg_score: \"1,200\"", run.Screen.Replace("\r", ""));
+			run.Do("SetUpNickNamePopUp.SetUpData มือใหม่ Football 0");
+			Assert.False(popUp.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void PlayerLogsTheProfileAsXml()
+	{
+		using (var run = new GameRun()) {
+			run.Wait(20);
+			run.Do("set FacebookManager.faceBookId 42");
+			run.Do("set FacebookManager.faceBookName Ann <Lee>");
+			run.Do("add _TestTEXT");
+			string xml = Regex.Match(run.Do("PlayerGamePlay.CreateXML"), "<\\?xml.*</GameDataProfile>", RegexOptions.Singleline).Value;
+			var back = (GameDataProfile)new XmlSerializer(typeof(GameDataProfile)).Deserialize(new StringReader(xml));
+			Assert.Equal(("42", "Ann <Lee>", null), (back.faceBookId, back.faceBookName, back.faceBookFirstName));
+		}
+	}
+}
