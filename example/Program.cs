@@ -176,7 +176,8 @@ public static class Commands
 		if (text == null || !string.IsNullOrEmpty(text.text) || go.transform.childCount > 0) {
 			sb.Append(new string(' ', depth * 2)).Append(go.name);
 			if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(": \"").Append(text.text).Append('"');
-			if (image != null && image.sprite != null) sb.Append(" [").Append(image.sprite.name).Append(']');
+			if (image != null && image.sprite != null)
+				sb.Append(" [").Append(string.IsNullOrEmpty(image.sprite.name) ? "picture " + image.sprite.texture.width + "x" + image.sprite.texture.height : image.sprite.name).Append(']');
 			sb.AppendLine();
 		}
 		for (int i = 0; i < go.transform.childCount; i++) Print(go.transform.GetChild(i).gameObject, depth + 1, sb);

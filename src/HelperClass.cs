@@ -22,9 +22,8 @@ public static class HelperClass {
 		if (string.IsNullOrEmpty (_str))
 			return string.Empty;
 
-		// The limit is a width: every character counts as half the font size wide, so 310 at font
-		// size 14 gives 44 characters a line. A single word longer than a line is never cut.
-		int maxChars = Math.Max (1, (int)(_limit / (_text.fontSize * 0.5f)));
+		// The limit counts characters. A single word longer than a line is never cut.
+		int maxChars = _limit;
 
 		StringBuilder result = new StringBuilder ();
 		string[] lines = _str.Split ('\n');

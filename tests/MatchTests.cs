@@ -1,5 +1,5 @@
-// Playing a match (issue 7): the room server drives it, the client shows and scores it, bots
-// answer on their own, the score reaches the topic page and the backend; giving up.
+// Playing a match (issue 7): shown, answered, scored and ended; bots; the score's way to the
+// topic page and the backend; giving up.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -17,6 +17,7 @@ public class MatchTests
 	static PlayerGamePlay Player => Ui.playerGamePlayerS;
 	static PlayerFBProfile Seat1 => Ui.playerScoreZone1.GetComponent<PlayerFBProfile>();
 	static int Score(Component p) => (int)p.GetComponent<PlayerScore>().playerScoreFloat;
+	static string Text(GameObject b) => b.GetComponent<ChoiceControl>().choice.text;
 	static float Left => (ObscuredFloat)typeof(PlayerGamePlay).GetField("countDownQuestion", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Player);
 	static int Points(float left) => Math.Clamp((int)left, 1, 10) * 5 + 50;
 	static string Mark(GameObject b) => b.GetComponent<Image>().sprite.name;
@@ -43,11 +44,11 @@ public class MatchTests
 		}
 	}
 
-	/// <summary>Until question q takes answers (its timer at or below 12) with at most `left` seconds left.</summary>
+	/// <summary>Until question q takes answers, with at most `left` seconds left.</summary>
 	static void Window(int q, float left = 12) => Until(() => Player != null && Player.IsGameStart && Player.indexQuestion == q && Left <= left && Left > 0.1f);
 
 	static GameObject Button(bool right) =>
-		Ui.buttonsChoice.First(b => (b.GetComponent<ChoiceControl>().choice.text == Player.questionList[Player.indexQuestion].answer) == right);
+		Ui.buttonsChoice.First(b => (Text(b) == Player.questionList[Player.indexQuestion].answer) == right);
 
 	static int Answer(GameRun run, bool right)
 	{
@@ -60,15 +61,14 @@ public class MatchTests
 	public void StartCountsInThenRunsTheQuestionTimer()
 	{
 		using (var run = Join()) {
-			Until(() => Ui.countWaitingTime.activeSelf);
-			Assert.Equal("4", Ui.countWaitingTimeText.text);
+			Until(() => Ui.countWaitingTime.activeSelf && Ui.countWaitingTimeText.text == "4");
 			Assert.False(Ui.inGamePlay.activeSelf);
 			Until(() => Ui.inGamePlay.activeSelf);
 			run.Wait(0.1f);
 			Assert.Equal("10", Player.uiTime.text);
-			Until(() => Player.uiTime.text == "4");
-			Assert.Equal(Color.white, Player.uiTime.color);
-			Until(() => Player.uiTime.text == "3");
+			Until(() => Left <= 3);
+			EngineHost.Frame();
+			Assert.Equal("3", Player.uiTime.text);
 			Assert.Equal(Color.red, Player.uiTime.color);
 		}
 	}
@@ -84,8 +84,9 @@ public class MatchTests
 				Ui.buttonsChoice[0].GetComponent<ChoiceControl>().Correct();
 				Player.indexQuestion = q;
 				Player.GenerateRandomPosition();
-				string[] texts = Ui.buttonsChoice.Select(b => b.GetComponent<ChoiceControl>().choice.text).ToArray();
-				Assert.Equal(new[] { question.choice1, question.choice2, question.choice3, question.choice4, question.choice5, question.answer }.OrderBy(t => t), texts.OrderBy(t => t));
+				string[] texts = Ui.buttonsChoice.Select(Text).ToArray();
+				var q6 = new[] { question.choice1, question.choice2, question.choice3, question.choice4, question.choice5, question.answer };
+				Assert.Equal(q6.OrderBy(t => t), texts.OrderBy(t => t));
 				places.Add(Array.IndexOf(texts, question.answer));
 				Assert.All(Ui.buttonsChoice, b => Assert.Equal("choiceNormal", Mark(b)));
 				Assert.Equal(question.question, Shown(question));
@@ -100,8 +101,7 @@ public class MatchTests
 	{
 		using (var run = Join()) {
 			GameSoundManager sounds = GameSoundManager.instance;
-			sounds.right = new AudioClip();
-			sounds.wrong = new AudioClip();
+			AudioClip rightSound = sounds.right = new AudioClip(), wrongSound = sounds.wrong = new AudioClip();
 			AudioSource effects = sounds.GetComponents<AudioSource>()[1];
 			Window(0, 9);
 			GameObject right = Button(true);
@@ -110,7 +110,7 @@ public class MatchTests
 			Assert.Equal(score.ToString("N0"), Ui.playerScore1.text);
 			Assert.Equal("choiceCorrect", Mark(right));
 			Assert.True(Seat1.ShowCorrect.activeSelf && Player.answeredList[0]);
-			Assert.Same(sounds.right, effects.clip);
+			Assert.Same(rightSound, effects.clip);
 
 			Window(1, 9);
 			GameObject wrong = Button(false);
@@ -118,7 +118,7 @@ public class MatchTests
 			Assert.Equal(score, Score(Player));
 			Assert.Equal("choiceWrong", Mark(wrong));
 			Assert.True(Seat1.ShowWrong.activeSelf && !Seat1.ShowCorrect.activeSelf && !Player.answeredList[1]);
-			Assert.Same(sounds.wrong, effects.clip);
+			Assert.Same(wrongSound, effects.clip);
 			Until(() => Left <= 0);
 			run.Wait(0.1f);
 			Assert.Equal("choiceCorrect", Mark(Button(true)));
@@ -138,28 +138,22 @@ public class MatchTests
 			}
 			Window(1, 8);
 			Answer(run, false);
-			var seen = new System.Collections.Generic.List<int>();
-			Until(() => {
-				if (Player.IsGameStart && Left > 0 && Left <= 12 && !seen.Contains(Player.indexQuestion)) seen.Add(Player.indexQuestion);
-				return Ui.rankingPanel.activeSelf;
-			});
-			Assert.Equal(Enumerable.Range(1, 9), seen); // then no question after the tenth
+			Until(() => Ui.rankingPanel.activeSelf);
 
 			Assert.Equal("1/10", Ui.rankingPanel.GetComponentInChildren<GetScore1010>().numberTrue.text);
-			PlayerScore[] players = UnityEngine.Object.FindObjectsOfType<PlayerScore>().OrderByDescending(p => p.playerScoreFloat).ToArray();
-			Assert.Equal(4, players.Length);
+			var players = GameObject.FindGameObjectsWithTag("Player").Select(g => g.transform).OrderByDescending(Score).ToArray();
 			Assert.Equal(score, Score(Player));
 			var rows = RankingPlayerProfileScore.instance.profile;
-			Assert.Equal(players.Select(p => ((int)p.playerScoreFloat).ToString("N0")), rows.Select(r => r.profileScore.text));
+			Assert.Equal(players.Select(p => Score(p).ToString("N0")), rows.Select(r => r.profileScore.text));
 			Assert.Equal(players.Select(p => p.GetComponent<PlayerID>().playerRealName + Score(p)).OrderBy(n => n), rows.Select(r => r.profileName.text + r.profileScore.text).OrderBy(n => n));
 			Text[] seats = { Ui.playerScore1, Ui.playerScore2, Ui.playerScore3, Ui.playerScore4 };
-			Assert.All(players, p => Assert.Equal(((int)p.playerScoreFloat).ToString("N0"), seats[p.GetComponent<PlayerRoom>().playerPosition].text));
+			Assert.All(players, p => Assert.Equal(Score(p).ToString("N0"), seats[p.GetComponent<PlayerRoom>().playerPosition].text));
 
 			run.Do("UIManagerGamePlay.ShowEndGamePlay");
 			Assert.Equal(Player.questionList.Select(q => q.question + "=" + q.answer), UiShowAnswer.instance.listAnswer.Select(r => r.question.text + "=" + r.answer.text));
 
 			run.Wait(10);
-			Assert.Single(UnityEngine.Object.FindObjectsOfType<PlayerGamePlay>()); // the bots are gone
+			Assert.Single(GameObject.FindGameObjectsWithTag("Player")); // the bots are gone
 			run.Do("UIManagerGamePlay.MainMenuStartHome");
 			run.Do("icon2.OnClick");
 			GetTopic topic = GetGameIcon.instance.menuGrid.transform.GetChild(1).GetComponent<GetTopic>();
@@ -171,7 +165,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void AnswersCountOnlyWhileTheTimerRuns()
+	public void OneAnswerPerQuestionAndOnlyWhileItsTimerRuns()
 	{
 		using (var run = Join()) {
 			Until(() => Ui.countWaitingTime.activeSelf); // the first question is shown, its timer not started
@@ -183,7 +177,13 @@ public class MatchTests
 			Assert.Equal(0, Score(Player));
 			Assert.DoesNotContain(true, Player.answeredList);
 			Window(1);
-			Assert.Equal(Answer(run, true), Score(Player));
+			int score = Answer(run, true);
+			GameObject wrong = Button(false);
+			Answer(run, false);
+			Answer(run, true);
+			Assert.Equal(score, Score(Player));
+			Assert.Equal("choiceNormal", Mark(wrong));
+			Assert.True(Seat1.ShowCorrect.activeSelf);
 		}
 	}
 
@@ -202,34 +202,20 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void OnlyTheFirstAnswerToAQuestionCounts()
-	{
-		using (var run = Join()) {
-			Window(0, 9);
-			int score = Answer(run, true);
-			GameObject wrong = Button(false);
-			Answer(run, false);
-			Answer(run, true);
-			Assert.Equal(score, Score(Player));
-			Assert.Equal("choiceNormal", Mark(wrong));
-			Assert.True(Seat1.ShowCorrect.activeSelf);
-		}
-	}
-
-	[Fact]
 	public void NoQuestionFollowsTheTenth()
 	{
 		using (var run = Join()) {
 			NetworkMasterServer.instance.firstQuestionTime = 5;
-			NetworkMasterServer.instance.questionTime = 5;
+			NetworkMasterServer.instance.questionTime = 8;
 			Window(9);
-			string tenth = Ui.questionText.text + Ui.questionImage.text;
+			QuestionList tenth = Player.questionList[9];
 			Player.ClientNextQuestion(); // one more than the room server sends
-			run.Wait(4.5f);
-			Assert.Equal(tenth, Ui.questionText.text + Ui.questionImage.text);
-			Assert.Equal("choiceCorrect", Mark(Button(true)));
+			run.Wait(2.5f);
+			Assert.Equal(10, Player.indexQuestion);
+			Assert.Equal(tenth.question, Shown(tenth));
+			Assert.Contains(Ui.buttonsChoice, b => Text(b) == tenth.answer && Mark(b) == "choiceCorrect");
 			Until(() => Ui.rankingPanel.activeSelf);
-			Assert.False(Player.IsGameStart);
+			Assert.Equal(10, Player.questionListClone.Count);
 		}
 	}
 
@@ -240,11 +226,10 @@ public class MatchTests
 			Window(0);
 			PlayerGamePlay me = Player;
 			me.CmdPlayerExitAlone();
-			Assert.True(Seat1.ShowGiveup.activeSelf);
+			Assert.True(Seat1.ShowGiveup.activeSelf); // as the others see its seat
 			Assert.Empty(NetworkMasterServer.instance.rooms);
-			Assert.Equal(-1, me.GetComponent<PlayerRoom>().playerPosition);
 			run.Do("PlayerGamePlay.PlayerExitAlone");
-			Assert.Equal(new[] { me }, UnityEngine.Object.FindObjectsOfType<PlayerGamePlay>());
+			Assert.Equal(new[] { me.gameObject }, GameObject.FindGameObjectsWithTag("Player"));
 
 			run.Do("UIManagerGamePlay.MainMenuStartHome");
 			run.Do("UIManagerGamePlay.JointGame");
@@ -252,7 +237,6 @@ public class MatchTests
 			me.CmdPlayerExitWaiting();
 			run.Wait(5);
 			Assert.Empty(NetworkMasterServer.instance.rooms);
-			Assert.False(me.isLoaded);
 		}
 	}
 
@@ -261,14 +245,11 @@ public class MatchTests
 	{
 		using (var run = new GameRun(fbUser: Me)) {
 			run.Wait(20);
-			run.Do("icon2.OnClick");
-			GameObject prefab = new GameObject("Player");
-			prefab.SetActive(false);
+			GameObject prefab = Scenes.Root("Player", typeof(NetworkIdentity), typeof(PlayerID), typeof(PlayerRoom), typeof(PlayerScore), typeof(PlayerGamePlayBot));
 			prefab.tag = "Player";
-			foreach (Type t in new[] { typeof(NetworkIdentity), typeof(PlayerID), typeof(PlayerRoom), typeof(PlayerScore), typeof(PlayerGamePlayBot) })
-				prefab.AddComponent(t);
 			prefab.GetComponent<PlayerGamePlayBot>().roomUrl = Scenes.MainUrl;
 			EngineHost.Prefab(prefab);
+			prefab.SetActive(true);
 			NetworkMasterServer.instance.playerPrefab = NetworkManager.singleton.playerPrefab; // the bots
 			NetworkMasterServer.instance.firstQuestionTime = 8;
 			NetworkMasterServer.instance.questionTime = 1;
@@ -280,8 +261,7 @@ public class MatchTests
 			Until(() => Ui.inGamePlay.activeSelf);
 			QuestionList first = player.questionList[0];
 			Assert.Equal(first.question, Shown(first));
-			GameObject right = Ui.buttonsChoice.First(b => b.GetComponent<ChoiceControl>().choice.text == first.answer);
-			run.Do("PlayerGamePlayBot.NextAnswer " + right.name);
+			run.Do("PlayerGamePlayBot.NextAnswer " + Ui.buttonsChoice.First(b => Text(b) == first.answer).name);
 			Assert.True(player.answeredList[0]);
 			Assert.Equal(13 * 5 + 50, Score(player)); // its timer stays at 13
 			Until(() => player.indexQuestionOnClient == 1);

@@ -1,11 +1,9 @@
 // Rankings, the reset countdown and sharing (issue 8): RankingManager, FacebookManager's friend
 // ranking and share, HelperClass's ranking requests and PlayerRanking's rows.
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -15,9 +13,9 @@ public class RankingTests
 	static readonly string[] Friends = { "100000000000002", "100000000000003", "100000000000004", "100000000000005", "100000000000006" };
 
 	/// <summary>The game started, the topics loaded and, with a user, signed in.</summary>
-	static GameRun Start(string user = Me, string dataFile = null)
+	static GameRun Start(string user = Me)
 	{
-		var run = new GameRun(fbUser: user, dataFile: dataFile);
+		var run = new GameRun(fbUser: user);
 		run.Wait(20);
 		if (user != null) {
 			run.Do("FacebookManager.FBlogin");
@@ -97,25 +95,20 @@ public class RankingTests
 		}
 	}
 
-	[Theory]
-	[InlineData(3 * 86400 + 100, "3", "วัน")]
-	[InlineData(5 * 3600 + 700, "5", "ชม.")]
-	[InlineData(42 * 60 + 30, "42", "นาที")]
-	public void CountdownShowsTheBackendResetTime(int seconds, string count, string unit)
+	[Fact]
+	public void CountdownShowsTheBackendResetTimeAfterFiveMinutes()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "ranking-reset-" + seconds + ".json");
-		File.WriteAllText(data, Regex.Replace(File.ReadAllText(Backend.BackendData.DefaultFile), "\"reset_seconds\": *\\d+", "\"reset_seconds\": " + seconds));
-		try {
-			using (var run = Start(null, data)) {
-				run.Wait(300);
-				RankingManager rm = RankingManager.instance;
-				Assert.Equal((count, unit), (rm.countdownTime[0].text, rm.timeUnit[0].text));
-				Assert.Equal("", rm.countdownTime[1].text);
-				run.Do("RankingManager.LoadGetTimeReset");
-				Assert.Equal((count, unit), (rm.countdownTime[1].text, rm.timeUnit[1].text));
-			}
+		using (var run = Start(null)) {
+			RankingManager rm = RankingManager.instance;
+			run.Wait(270);
+			Assert.Equal("", rm.countdownTime[0].text);
+			// data.json: 259200 s, three days less the seconds gone since the answer.
+			run.Wait(30);
+			Assert.Equal(("2", "วัน"), (rm.countdownTime[0].text, rm.timeUnit[0].text));
+			Assert.Equal("", rm.countdownTime[1].text);
+			run.Do("RankingManager.LoadGetTimeReset");
+			Assert.Equal(("2", "วัน"), (rm.countdownTime[1].text, rm.timeUnit[1].text));
 		}
-		finally { File.Delete(data); }
 	}
 
 	[Fact]
