@@ -79,6 +79,20 @@ public static class Scenes
 		uim.hidenUI = new[] { uim.nickNamePanel, uim.categoryPanel, uim.gamePanel, uim.rankingPanel,
 			uim.uiRanking, uim.friendPanel, uim.moreGamePanel, uim.GuestLoginToFbPanel, uim.loginPanel };
 		uim.loginButtons.transform.SetParent(uim.loginPanel.transform);
+		// Each text, picture and button in the panel it belongs to, as a person sees them.
+		Move(uim.inGamePlay, uim.buttonsChoice);
+		Move(uim.inGamePlay, uim.questionText, uim.questionImage, uim.gameTime, uim.displayQuestion, uim.nextQuestion);
+		Move(uim.displayQuestion, uim.imageQuestion);
+		Move(uim.gamePanel, uim.playerScoreZone1, uim.playerScoreZone2, uim.playerScoreZone3, uim.playerScoreZone4);
+		for (int i = 1; i <= 4; i++)
+			foreach (string field in new[] { "playerImageZone", "playerNameZone", "playerScore" })
+				Move((GameObject)typeof(UIManagerGamePlay).GetField("playerScoreZone" + i).GetValue(uim), typeof(UIManagerGamePlay).GetField(field + i).GetValue(uim));
+		Move(uim.beforeGamePlay, uim.subjectImage, uim.subjectName, uim.subjectDetail);
+		Move(uim.uiSplashScreen, uim.logoLornelix, uim.logoValnetro);
+		Move(uim.loadBar, uim.checkLoad);
+		Move(uim.errorPopUp, uim.errorPopUpText);
+		Move(uim.textBox, uim.TextBoxText);
+		Move(uim.disconnectPanel, uim.disconnectText);
 		roots.Add(ui);
 
 		GameObject icons = Root("GetGameIcon", typeof(GetGameIcon));
@@ -155,6 +169,12 @@ public static class Scenes
 		foreach (GameObject root in roots) FillTree(root);
 		fm.getNickName.playerNickName = fm.playerNickName;
 		Activate(roots.ToArray());
+	}
+
+	static void Move(GameObject parent, params object[] items)
+	{
+		foreach (object item in items)
+			(item is GameObject go ? go.transform : ((Component)item).transform).SetParent(parent.transform);
 	}
 
 	/// <summary>Eight PlayerRanking rows in the grid, each with its own three topic icons.</summary>
