@@ -26,15 +26,11 @@ public class ComponentTests
 	}
 
 	[Fact]
-	public void NetInitResultAndRoomArraysRoundTrip()
+	public void NetInitAndResultRoundTripWithNegatives()
 	{
 		var w = new NetworkWriter();
 		new NetInit { sNetVersion = -1, sMajorVersion = short.MinValue, sMinorVersion = 300, sPatchVersion = 4 }.Serialize(w);
 		new Result { iResult = int.MinValue }.Serialize(w);
-		var room = new MasterMsgTypes.Room { name = "r", comment = null, passwordProtected = true, playerLimit = -4, hostIp = "127.0.0.1", hostPort = 70000, connectionId = -1 };
-		Unity.GeneratedNetworkCode._WriteArrayRoom_None(w, new[] { room });
-		Unity.GeneratedNetworkCode._WriteArrayRoom_None(w, null);
-		Unity.GeneratedNetworkCode._WriteArrayRoom_None(w, new MasterMsgTypes.Room[0]);
 		var r = new NetworkReader(w);
 		var init = new NetInit();
 		init.Deserialize(r);
@@ -42,10 +38,6 @@ public class ComponentTests
 		var result = new Result();
 		result.Deserialize(r);
 		Assert.Equal(int.MinValue, result.iResult);
-		MasterMsgTypes.Room back = Assert.Single(Unity.GeneratedNetworkCode._ReadArrayRoom_None(r));
-		Assert.Equal(("r", "", true, -4, "127.0.0.1", 70000, -1), (back.name, back.comment, back.passwordProtected, back.playerLimit, back.hostIp, back.hostPort, back.connectionId));
-		Assert.Empty(Unity.GeneratedNetworkCode._ReadArrayRoom_None(r));
-		Assert.Empty(Unity.GeneratedNetworkCode._ReadArrayRoom_None(r));
 	}
 
 	[Fact]

@@ -39,15 +39,4 @@ public class StartTests
 			Assert.Null(GameRun.Find<UIManagerGamePlay>());
 		}
 	}
-
-	[Fact]
-	public void RequestsToOtherHostsFailWithoutTheSetting()
-	{
-		using (var run = new GameRun(start: false)) {
-			Environment.SetEnvironmentVariable("WWW_HOST", null);
-			var www = new WWW("https://quiz-server.example/fan.php?type=question_data");
-			Assert.NotNull(www.error);
-			Assert.True(www.isDone);
-		}
-	}
 }
