@@ -12,12 +12,9 @@ public class GameDataProfile {
 	public string playerNickName;
 
 	/// <summary>
-	/// Copies the profile from FacebookManager; without one the fields stay empty.
+	/// Copies the signed-in player's profile from FacebookManager.
 	/// </summary>
 	public void Init(){
-		if (FacebookManager.Instance == null)
-			return;
-
 		faceBookId = FacebookManager.Instance.faceBookId;
 		faceBookName = FacebookManager.Instance.faceBookName;
 		faceBookFirstName = FacebookManager.Instance.faceBookFirstName;

@@ -23,8 +23,6 @@ public static class HelperClass {
 			return string.Empty;
 
 		// The limit counts characters. A single word longer than a line is never cut.
-		int maxChars = _limit;
-
 		StringBuilder result = new StringBuilder ();
 		string[] lines = _str.Split ('\n');
 		for (int l = 0; l < lines.Length; l++) {
@@ -35,7 +33,7 @@ public static class HelperClass {
 			string[] words = lines [l].Split (' ');
 			for (int w = 0; w < words.Length; w++) {
 				if (w > 0) {
-					if (lineLength > 0 && lineLength + 1 + words [w].Length > maxChars) {
+					if (lineLength > 0 && lineLength + 1 + words [w].Length > _limit) {
 						result.Append ('\n');
 						lineLength = 0;
 						isOverLine = true;
@@ -133,22 +131,15 @@ public static class HelperClass {
 				GoogleAnalyticsV4.instance.LogEvent ("Error", "GetCountdownResetTime", www.error, 1);
 			} else {
 				var dict = Json.Deserialize (www.text) as Dictionary<string, object>;
-				if (dict != null && dict.ContainsKey ("data")) {
-					List<object> dataArray = (List<object>)dict ["data"];
-					if (dataArray.Count > 0) {
-						var subDict = (Dictionary<string, object>)dataArray [0];
-						if (subDict.ContainsKey ("second")) {
-							FacebookManager.Instance.countdownSec = float.Parse (subDict ["second"].ToString ());
-						}
-					}
-				}
+				var subDict = (Dictionary<string, object>)((List<object>)dict ["data"]) [0];
+				FacebookManager.Instance.countdownSec = float.Parse (subDict ["second"].ToString ());
 			}
 		}
 	}
 
 	/// <summary>
-	/// Row i gets entry i of "data"; rows without an entry are hidden. my_score and my_rank go to
-	/// the signed-in player's texts, the score with digit grouping and rank 0 as "-".
+	/// Row i gets entry i of "data"; rows without an entry are hidden. my_score (with digit
+	/// grouping) and my_rank go to the signed-in player's texts.
 	/// </summary>
 	static void SetRanking(string _json, List<PlayerRanking> _rows)
 	{
@@ -173,15 +164,8 @@ public static class HelperClass {
 			}
 		}
 
-		if (dict.ContainsKey ("my_score")) {
-			string score = dict ["my_score"].ToString ();
-			int n;
-			FacebookManager.Instance.playerScore.text = int.TryParse (score, out n) ? n.ToString ("N0") : score;
-		}
-		if (dict.ContainsKey ("my_rank")) {
-			string rank = dict ["my_rank"].ToString ();
-			FacebookManager.Instance.playerRank.text = rank == "0" ? "-" : rank;
-		}
+		FacebookManager.Instance.playerScore.text = int.Parse (dict ["my_score"].ToString ()).ToString ("N0");
+		FacebookManager.Instance.playerRank.text = dict ["my_rank"].ToString ();
 	}
 
 	static string GetValue(Dictionary<string, object> _dict, string _key)

@@ -30,7 +30,6 @@ public class NetworkMasterClient : MonoBehaviour
     public void ResetClient()
     {
         NetworkManager.singleton.StopClient();
-        playerGamePlay = null;
         clickJoint = true;
     }
 }

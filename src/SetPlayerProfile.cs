@@ -7,7 +7,6 @@ using Facebook.Unity;
 /// </summary>
 public class SetPlayerProfile : MonoBehaviour {
 
-	public string fbId;
 	public Image playerImage;
 	public Text playerName;
 	public Text playerNickName;
@@ -17,14 +16,13 @@ public class SetPlayerProfile : MonoBehaviour {
 	/// player's picture.
 	/// </summary>
 	public void SetUpProfileByFbId(string _fbId, string _name, string _nickName){
-		fbId = _fbId;
 		playerName.text = _name;
 		playerNickName.text = _nickName;
 
-		if (string.IsNullOrEmpty(fbId) || fbId == "0") {
+		if (string.IsNullOrEmpty(_fbId) || _fbId == "0") {
 			playerImage.sprite = UIManagerGamePlay.instance.defaultImageProfile;
 		} else {
-			FB.API(fbId + "/picture?type=square&height=128&width=128", HttpMethod.GET, DisplayProfilePic);
+			FB.API(_fbId + "/picture?type=square&height=128&width=128", HttpMethod.GET, DisplayProfilePic);
 		}
 	}
 

@@ -20,9 +20,6 @@ public class UiShowAnswer : MonoBehaviour {
 	/// </summary>
 	public void GetQuestion(){
 		PlayerGamePlay joinGame = UIManagerGamePlay.instance.localPlayerObject.GetComponent<PlayerGamePlay>();
-		if (joinGame == null)
-			return;
-
 		for (int i = 0; i < listAnswer.Count; i++) {
 			if (i < joinGame.questionListClone.Count) {
 				listAnswer[i].id_question = joinGame.questionListClone[i].id;

@@ -43,14 +43,6 @@ public class NetworkMasterServer : MonoBehaviour
         NetworkServer.RegisterHandler(MasterMsgTypes.RegisterHostId, OnServerRegisterHost);
     }
 
-    // The room server stops: its clients lose their connection.
-    void OnDestroy()
-    {
-        if (instance != this) return;
-        instance = null;
-        NetworkServer.Shutdown();
-    }
-
     public void NewPlayerOnServer(GameObject player)
     {
         findPlayerOnServer.RemoveAll(p => p == null);

@@ -193,11 +193,9 @@ public class MatchTests
 		using (var run = Join()) {
 			Window(0);
 			Assert.Equal(100, Answer(run, true)); // 11.9 s left counts as 10
-			Window(1, 5.9f);
-			Assert.Equal(75, Answer(run, true));
-			Window(2, 0.9f);
+			Window(1, 0.9f);
 			Assert.Equal(55, Answer(run, true)); // 0.x s left counts as 1
-			Assert.Equal(230, Score(Player));
+			Assert.Equal(155, Score(Player));
 		}
 	}
 

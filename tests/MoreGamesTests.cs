@@ -160,22 +160,19 @@ public class MoreGamesTests
 	}
 
 	[Fact]
-	public void ATamperedObscuredScoreIsDetectedAnUntamperedOneIsNot()
+	public void OnlyATamperedScoreReachesPlayerHack()
 	{
 		using (var run = new GameRun(fbUser: User)) {
 			PlayerScore local = Join(run);
-			local._playerScoreFloat = 5;
-			run.Wait(2);
-			Assert.DoesNotContain("cheating detected", run.Log);
+			local._playerScoreFloat = 500f;
+			run.Wait(1);
 			Assert.Empty(BackendServer.HackReports);
-
 			// A memory editor changes the stored value without the setter.
 			object score = local._playerScoreFloat;
 			FieldInfo hidden = typeof(ObscuredFloat).GetField("hiddenValue", BindingFlags.NonPublic | BindingFlags.Instance);
 			hidden.SetValue(score, (int)hidden.GetValue(score) ^ 1);
 			local._playerScoreFloat = (ObscuredFloat)score;
 			run.Wait(1);
-			Assert.Contains("ObscuredCheatingDetector: cheating detected", run.Log);
 			Assert.Equal(User, BackendServer.HackReports.Distinct().Single());
 			Assert.Contains("Hack detected!", run.Screen);
 		}

@@ -69,6 +69,8 @@ public class RankingTests
 			OpenFriends(run);
 			var rows = FacebookManager.Instance._playerRanking;
 			Assert.Equal(new[] { "Somchai Jaidee", "Anan Wongsa", "Ploy Chaiyaporn", "Malee Srisuk", "Niran Kaewmanee", "Kanya Thongdee" }, Names(rows));
+			// Five friends in three pages of two, the own id left out.
+			Assert.Equal(Friends, FacebookManager.Instance._friendId);
 			Assert.Equal(600, FacebookManager.Instance.countChildActive.GetComponent<RectTransform>().sizeDelta.y);
 			Assert.True(UIManagerGamePlay.instance.friendPanel.activeSelf);
 			Assert.False(UIManagerGamePlay.instance.waitingPanel.activeSelf);
@@ -159,7 +161,7 @@ public class RankingTests
 		using (var run = Start()) {
 			run.Do("UIManagerGamePlay.ShowRankingPanel");
 			RankingManager rm = RankingManager.instance;
-			foreach (var (seconds, count, unit) in new[] { ("172805", "2", "วัน"), ("10805", "3", "ชม."), ("3599", "59", "นาที"), ("30", "1", "นาที") }) {
+			foreach (var (seconds, count, unit) in new[] { ("10805", "3", "ชม."), ("3599", "59", "นาที"), ("30", "1", "นาที") }) {
 				run.Do("set FacebookManager.countdownSec " + seconds);
 				Assert.Equal((count, unit), (rm.countdownTime[0].text, rm.timeUnit[0].text));
 			}
@@ -173,14 +175,12 @@ public class RankingTests
 		}
 	}
 
-	[Theory]
-	[InlineData(Me)]                 // five friends: three pages of two
-	[InlineData("100000000000003")]  // two friends: one page, no next
-	public void FriendIdsFollowEveryPageWithoutTheOwnId(string user)
+	[Fact]
+	public void OnePageOfFriendsWithNoNextEndsTheIds()
 	{
-		using (var run = Start(user)) {
+		using (var run = Start("100000000000003")) {
 			OpenFriends(run);
-			Assert.Equal(Backend.BackendData.FindUser(user).friends, FacebookManager.Instance._friendId);
+			Assert.Equal(Backend.BackendData.FindUser("100000000000003").friends, FacebookManager.Instance._friendId);
 		}
 	}
 

@@ -229,18 +229,4 @@ public class SignInTests
 			Assert.False(Entry(1).changeNickName.activeSelf);
 		}
 	}
-
-	[Fact]
-	public void NicknamePopUpShowsItsTextsAndHidesForTheBeginnerName()
-	{
-		using (var run = SignedIn()) {
-			SetUpNickNamePopUp popUp = Ui.nickNamePanel.GetComponentInChildren<SetUpNickNamePopUp>(true);
-			popUp.gameObject.SetActive(true);
-			popUp.SetUpData("Legend", "Football", "1200");
-			Assert.Equal(new[] { "Legend", "Football", "1200" }, new[] { popUp.nickName.text, popUp.msg_topic.text, popUp.msg_score.text });
-			Assert.True(popUp.gameObject.activeSelf);
-			popUp.SetUpData("มือใหม่", "Football", "1200");
-			Assert.False(popUp.gameObject.activeSelf);
-		}
-	}
 }

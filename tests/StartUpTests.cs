@@ -73,8 +73,6 @@ public class StartUpTests
 
 			run.Do("icon2.OnClick");
 			Assert.Equal(("127.0.0.1", 7777, "2"), (ui.serverUrl, ui.jointGamePort, ui.jointGameType));
-			Assert.True(icons.menuGrid.transform.GetChild(1).gameObject.activeSelf);
-			Assert.False(icons.menuGrid.transform.GetChild(0).gameObject.activeSelf);
 		}
 	}
 

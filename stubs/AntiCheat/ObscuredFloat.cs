@@ -1,31 +1,29 @@
 // Stand-in for the anti-cheat library's ObscuredFloat (CodeStage.AntiCheat.ObscuredTypes).
-// The value is kept encrypted: the float's bits XOR a random key of this instance. A plain
-// "fake" copy is kept beside it as a decoy; when a read decrypts to something other than that
-// copy, the stored value was changed from outside the setters and the running
-// ObscuredCheatingDetector is told.
+// The value is kept encrypted: the float's bits XOR a random key of this instance. A plain copy
+// is kept beside it; when a read decrypts to something other than that copy, the stored value
+// was changed from outside the setters and the running ObscuredCheatingDetector is told.
 using System;
 using CodeStage.AntiCheat.Detectors;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    [Serializable]
     public struct ObscuredFloat
     {
-        private int currentCryptoKey;
+        private int key;
         private int hiddenValue;
-        private float fakeValue;
+        private float copy;
 
         private ObscuredFloat(float value)
         {
-            currentCryptoKey = Random.Shared.Next(1, int.MaxValue);
-            hiddenValue = BitConverter.SingleToInt32Bits(value) ^ currentCryptoKey;
-            fakeValue = value;
+            key = Random.Shared.Next(1, int.MaxValue);
+            hiddenValue = BitConverter.SingleToInt32Bits(value) ^ key;
+            copy = value;
         }
 
-        private float InternalDecrypt()
+        private float Decrypt()
         {
-            float decrypted = BitConverter.Int32BitsToSingle(hiddenValue ^ currentCryptoKey);
-            if (ObscuredCheatingDetector.IsRunning && !decrypted.Equals(fakeValue))
+            float decrypted = BitConverter.Int32BitsToSingle(hiddenValue ^ key);
+            if (ObscuredCheatingDetector.IsRunning && !decrypted.Equals(copy))
             {
                 ObscuredCheatingDetector.OnCheatingDetected();
             }
@@ -39,17 +37,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator float(ObscuredFloat value)
         {
-            return value.InternalDecrypt();
-        }
-
-        public override string ToString()
-        {
-            return InternalDecrypt().ToString();
+            return value.Decrypt();
         }
 
         public string ToString(string format)
         {
-            return InternalDecrypt().ToString(format);
+            return Decrypt().ToString(format);
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -165,10 +164,9 @@ namespace Backend
                 {
                     { "result", PickQuestions(args["room_type"], args["room_id"]).Select(q => new Dictionary<string, object>
                         {
-                            { "question_id", q.id }, { "image_size", string.IsNullOrEmpty(q.image) ? "0" : "1" },
-                            { "image", q.image }, { "question", q.question },
+                            { "question_id", q.id }, { "image", q.image }, { "question", q.question },
                             { "choice_1", q.choice1 }, { "choice_2", q.choice2 }, { "choice_3", q.choice3 },
-                            { "choice_4", q.choice4 }, { "choice_5", q.choice5 }, { "answer", q.answer }, { "score", "1" }
+                            { "choice_4", q.choice4 }, { "choice_5", q.choice5 }, { "answer", q.answer }
                         }).ToList() }
                 };
             }
@@ -243,7 +241,7 @@ namespace Backend
                 case "user_hack":
                     HackReports.Add(id);
                     Console.WriteLine("Backend: user_hack " + id);
-                    return Data(new[] { new Dictionary<string, object> { { "result", "success" } } });
+                    return Data(new object[0]); // the game reads only that the request succeeded
 
                 case "question_data":
                     return Data(PickQuestions(subject, args["room_id"]).Select(q => new Dictionary<string, object>
@@ -324,8 +322,8 @@ namespace Backend
         }
 
         /// <summary>
-        /// A small real PNG: width/height from the query when given (at most 256), else 2 to 9
-        /// pixels by the path, so different images differ in size; one colour by the path.
+        /// A small blank PNG (the engine stand-in's): width/height from the query when given (at most
+        /// 256), else 2 to 9 pixels by the path, so different images differ in size.
         /// </summary>
         private static byte[] Png(string path, NameValueCollection args)
         {
@@ -334,61 +332,7 @@ namespace Backend
             int w, h;
             if (!int.TryParse(args["width"] ?? args["height"], out w)) w = 2 + (int)(hash % 8);
             if (!int.TryParse(args["height"] ?? args["width"], out h)) h = w;
-            w = Math.Clamp(w, 1, 256);
-            h = Math.Clamp(h, 1, 256);
-
-            var pixels = new MemoryStream();
-            for (int y = 0; y < h; y++)
-            {
-                pixels.WriteByte(0); // filter: none
-                for (int x = 0; x < w; x++)
-                {
-                    pixels.WriteByte((byte)hash);
-                    pixels.WriteByte((byte)(hash >> 8));
-                    pixels.WriteByte((byte)(hash >> 16));
-                }
-            }
-            var compressed = new MemoryStream();
-            using (var z = new ZLibStream(compressed, CompressionLevel.Optimal, true)) pixels.WriteTo(z);
-
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            var header = new byte[13];
-            WriteBigEndian(header, 0, (uint)w);
-            WriteBigEndian(header, 4, (uint)h);
-            header[8] = 8; // bit depth
-            header[9] = 2; // colour type: RGB
-            Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", compressed.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        private static void Chunk(Stream png, string type, byte[] data)
-        {
-            var typed = new byte[4 + data.Length];
-            Encoding.ASCII.GetBytes(type).CopyTo(typed, 0);
-            data.CopyTo(typed, 4);
-            var number = new byte[4];
-            WriteBigEndian(number, 0, (uint)data.Length);
-            png.Write(number);
-            png.Write(typed);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in typed)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-            }
-            WriteBigEndian(number, 0, ~crc);
-            png.Write(number);
-        }
-
-        private static void WriteBigEndian(byte[] buffer, int offset, uint value)
-        {
-            buffer[offset] = (byte)(value >> 24);
-            buffer[offset + 1] = (byte)(value >> 16);
-            buffer[offset + 2] = (byte)(value >> 8);
-            buffer[offset + 3] = (byte)value;
+            return new UnityEngine.Texture2D(Math.Clamp(w, 1, 256), Math.Clamp(h, 1, 256)).EncodeToPNG();
         }
     }
 }

@@ -152,7 +152,7 @@ namespace Backend
 
         /// <summary>
         /// One page (two friends) of a player's friend list as the Graph API answers me/friends:
-        /// data = [{id, name}], and paging.next = the URL of the next page when there is one.
+        /// data = [{id}], and paging.next = the URL of the next page when there is one.
         /// </summary>
         public static Dictionary<string, object> FriendsPage(string userId, int offset)
         {
@@ -161,10 +161,7 @@ namespace Backend
             List<string> ids = user != null ? user.friends : new List<string>();
             var page = new List<object>();
             foreach (string id in ids.Skip(offset).Take(pageSize))
-            {
-                User friend = FindUser(id);
-                page.Add(new Dictionary<string, object> { { "id", id }, { "name", friend != null ? friend.name : id } });
-            }
+                page.Add(new Dictionary<string, object> { { "id", id } });
             var result = new Dictionary<string, object> { { "data", page } };
             if (offset + pageSize < ids.Count)
             {

@@ -1,4 +1,4 @@
-// Stand-in for the game engine (UnityEngine): coroutines (Coroutine, YieldInstruction, WaitForSeconds) and
+// Stand-in for the game engine (UnityEngine): coroutines (Coroutine, WaitForSeconds) and
 // Invoke/InvokeRepeating, run on the simulated clock by EngineHost.Frame.
 using System;
 using System.Collections;
@@ -7,19 +7,16 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal object wait;
         internal int waitFrame;
@@ -42,23 +39,15 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            if (routine == null) throw new NullReferenceException("routine is null");
             if (owner.go == null || owner.isDestroyed || !owner.go.activeInHierarchy || owner.go.isPrefab)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.go?.name + "' is inactive!");
+                Debug.LogError("No coroutine started: '" + owner.go?.name + "' is inactive.");
                 return null;
             }
             var c = new Coroutine { owner = owner, routine = routine };
-            c.stack.Push(routine);
             running.Add(c);
             Step(c);
             return c;
-        }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine c, IEnumerator routine)
-        {
-            foreach (var r in running)
-                if (ReferenceEquals(r.owner, owner) && (c == null && routine == null || r == c || r.routine == routine)) r.done = true;
         }
 
         internal static void StopAll(MonoBehaviour owner, bool andInvokes)
@@ -67,33 +56,24 @@ namespace UnityEngine
             if (andInvokes) CancelInvoke(owner, null);
         }
 
+        // The game yields null, WaitForSeconds, a Coroutine or a WWW (done at once): each waits at least a frame.
         static void Step(Coroutine c)
         {
-            while (true)
+            var it = c.routine;
+            bool moved;
+            try { moved = it.MoveNext(); }
+            catch (Exception e)
             {
-                var it = c.stack.Peek();
-                bool moved;
-                try { moved = it.MoveNext(); }
-                catch (Exception e)
-                {
-                    EngineHost.Report(e, Where(it));
-                    Finish(c);
-                    return;
-                }
-                if (c.done) return;
-                if (!moved)
-                {
-                    c.stack.Pop();
-                    if (c.stack.Count == 0) { Finish(c); return; }
-                    continue;
-                }
-                var y = it.Current;
-                if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
-                c.wait = y;
-                c.waitFrame = EngineHost.InFrame ? Time.frameCount : Time.frameCount - 1;
-                if (y is WaitForSeconds w) c.waitUntil = Time.now + w.seconds;
+                EngineHost.Report(e, Where(it));
+                Finish(c);
                 return;
             }
+            if (c.done) return;
+            if (!moved) { Finish(c); return; }
+            var y = it.Current;
+            c.wait = y;
+            c.waitFrame = EngineHost.InFrame ? Time.frameCount : Time.frameCount - 1;
+            if (y is WaitForSeconds w) c.waitUntil = Time.now + w.seconds;
         }
 
         static void Finish(Coroutine c)
@@ -110,7 +90,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.now >= c.waitUntil - 1e-5;
                 case Coroutine other: return other.done;
-                case WWW www: return www.isDone;
                 default: return true;
             }
         }
@@ -140,7 +119,7 @@ namespace UnityEngine
                 methodCache[(type, method)] = info = EngineHost.FindMethod(type, method);
             if (info == null)
             {
-                Debug.LogError("Trying to Invoke method: " + type.Name + "." + method + " couldn't be called.");
+                Debug.LogError("No method " + type.Name + "." + method + " to invoke.");
                 return;
             }
             invokes.Add(new Invocation { owner = owner, method = method, info = info, at = Time.now + time, repeat = repeat });

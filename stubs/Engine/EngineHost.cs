@@ -17,7 +17,7 @@ namespace UnityEngine
         internal static bool InFrame => inFrame;
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        static readonly List<Object> toDestroy = new List<Object>();
+        static readonly List<GameObject> toDestroy = new List<GameObject>();
         static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
         static int pendingLoad = -1;
         static double fixedAccum;
@@ -37,7 +37,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(dataPath);
                 return dataPath;
             }
-            set => dataPath = value;
         }
 
         public static void RegisterScene(int index, Action build) => scenes[index] = build;
@@ -84,18 +83,15 @@ namespace UnityEngine
                     Call(b, b.messages.Start, "Start");
                 }
                 fixedAccum += Time.deltaTime;
-                while (Time.fixedDeltaTime > 0 && fixedAccum >= Time.fixedDeltaTime - 1e-6)
+                while (fixedAccum >= FrameTime - 1e-6)
                 {
-                    fixedAccum -= Time.fixedDeltaTime;
-                    RunPhase(0);
+                    fixedAccum -= FrameTime;
+                    RunPhase(true);
                 }
-                RunPhase(1);
+                RunPhase(false);
                 Scheduler.RunInvokes();
                 Scheduler.RunCoroutines();
-                RunPhase(2);
-                if (FrameEnd != null)
-                    foreach (Action a in FrameEnd.GetInvocationList())
-                        try { a(); } catch (Exception e) { Report(e, "FrameEnd"); }
+                FrameEnd?.Invoke();
                 ProcessDestroys();
                 if (pendingLoad >= 0) { int i = pendingLoad; pendingLoad = -1; DoLoad(i); }
                 Time.Advance();
@@ -122,7 +118,7 @@ namespace UnityEngine
 
         internal sealed class Messages
         {
-            public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy;
+            public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, OnDisable, OnDestroy;
         }
         static readonly Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
 
@@ -156,14 +152,13 @@ namespace UnityEngine
                 messageCache[type] = m = new Messages
                 {
                     Awake = FindMethod(type, "Awake"), OnEnable = FindMethod(type, "OnEnable"), Start = FindMethod(type, "Start"),
-                    Update = FindMethod(type, "Update"), FixedUpdate = FindMethod(type, "FixedUpdate"), LateUpdate = FindMethod(type, "LateUpdate"),
+                    Update = FindMethod(type, "Update"), FixedUpdate = FindMethod(type, "FixedUpdate"),
                     OnDisable = FindMethod(type, "OnDisable"), OnDestroy = FindMethod(type, "OnDestroy"),
                 };
             b.messages = m;
             b.awoken = b.onEnabled = b.started = b.dead = false;
             b.update = Bind(b, m.Update);
             b.fixedUpdate = Bind(b, m.FixedUpdate);
-            b.lateUpdate = Bind(b, m.LateUpdate);
             if (!b.go.isPrefab) behaviours.Add(b);
         }
 
@@ -184,17 +179,17 @@ namespace UnityEngine
             catch (Exception e) { Report(e, b.GetType().Name + "." + name); }
         }
 
-        static void RunPhase(int phase)
+        static void RunPhase(bool fixedStep)
         {
             int n = behaviours.Count;
             for (int i = 0; i < n && i < behaviours.Count; i++)
             {
                 var b = behaviours[i];
                 if (!b.started || !b.onEnabled || b.dead) continue;
-                var a = phase == 0 ? b.fixedUpdate : phase == 1 ? b.update : b.lateUpdate;
+                var a = fixedStep ? b.fixedUpdate : b.update;
                 if (a == null) continue;
                 try { a(); }
-                catch (Exception e) { Report(e, b.GetType().Name + (phase == 0 ? ".FixedUpdate" : phase == 1 ? ".Update" : ".LateUpdate")); }
+                catch (Exception e) { Report(e, b.GetType().Name + (fixedStep ? ".FixedUpdate" : ".Update")); }
             }
         }
 
@@ -213,7 +208,7 @@ namespace UnityEngine
         internal static void WakeBehaviour(MonoBehaviour b)
         {
             if (!b.awoken) { b.awoken = true; Call(b, b.messages.Awake, "Awake"); }
-            if (b.enabledFlag && !b.onEnabled && !b.isDestroyed && b.go.activeInHierarchy)
+            if (!b.onEnabled && !b.isDestroyed && b.go.activeInHierarchy)
             {
                 b.onEnabled = true;
                 Call(b, b.messages.OnEnable, "OnEnable");
@@ -233,16 +228,9 @@ namespace UnityEngine
                 if (child.go.selfActive) Sleep(child.go);
         }
 
-        internal static void EnabledChanged(MonoBehaviour b)
+        internal static void MarkDestroy(GameObject go)
         {
-            if (b.go == null || b.go.isPrefab || !b.awoken || b.isDestroyed) return;
-            if (b.enabledFlag && !b.onEnabled && b.go.activeInHierarchy) { b.onEnabled = true; Call(b, b.messages.OnEnable, "OnEnable"); }
-            else if (!b.enabledFlag && b.onEnabled) { b.onEnabled = false; Call(b, b.messages.OnDisable, "OnDisable"); }
-        }
-
-        internal static void MarkDestroy(Object o)
-        {
-            if (!o.isDestroyed && !toDestroy.Contains(o)) toDestroy.Add(o);
+            if (!go.isDestroyed && !toDestroy.Contains(go)) toDestroy.Add(go);
         }
 
         static void ProcessDestroys()
@@ -253,32 +241,20 @@ namespace UnityEngine
             behaviours.RemoveAll(b => b.dead);
         }
 
-        static void DestroyNow(Object o)
+        static void DestroyNow(GameObject go)
         {
-            if (o.isDestroyed) return;
-            if (o is GameObject go)
-            {
-                if (go.isPrefab) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
-                if (go.activeInHierarchy) Sleep(go);
-                DestroyTree(go);
-                go.transform.parentT?.children.RemoveAll(t => ReferenceEquals(t, go.transform));
-                go.transform.parentT = null;
-            }
-            else if (o is Transform) Debug.LogError("Can't destroy Transform component of '" + o.name + "'.");
-            else if (o is Component c)
-            {
-                if (c is MonoBehaviour b) KillBehaviour(b, true);
-                c.go.components.Remove(c);
-                c.isDestroyed = true;
-            }
-            else o.isDestroyed = true;
+            if (go.isDestroyed) return;
+            if (go.activeInHierarchy) Sleep(go);
+            DestroyTree(go);
+            go.transform.parentT?.children.RemoveAll(t => ReferenceEquals(t, go.transform));
+            go.transform.parentT = null;
         }
 
         static void DestroyTree(GameObject go)
         {
             foreach (var c in go.components.ToArray())
             {
-                if (c is MonoBehaviour b) KillBehaviour(b, false);
+                if (c is MonoBehaviour b) KillBehaviour(b);
                 c.isDestroyed = true;
             }
             objects.RemoveAll(x => ReferenceEquals(x, go));
@@ -286,10 +262,9 @@ namespace UnityEngine
             foreach (var child in go.transform.children.ToArray()) DestroyTree(child.go);
         }
 
-        static void KillBehaviour(MonoBehaviour b, bool disable)
+        static void KillBehaviour(MonoBehaviour b)
         {
             Scheduler.StopAll(b, true);
-            if (disable && b.onEnabled) { b.onEnabled = false; Call(b, b.messages.OnDisable, "OnDisable"); }
             b.onEnabled = false;
             if (b.awoken) Call(b, b.messages.OnDestroy, "OnDestroy");
             Scheduler.StopAll(b, true);
@@ -300,7 +275,7 @@ namespace UnityEngine
         {
             if (!scenes.TryGetValue(index, out var build))
             {
-                Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("No scene " + index + " was registered.");
                 return;
             }
             foreach (var go in objects.ToArray())
@@ -308,7 +283,6 @@ namespace UnityEngine
             behaviours.RemoveAll(b => b.dead);
             suspend++;
             try { build(); }
-            catch (Exception e) { Console.Out.WriteLine("Error: building scene " + index + " failed: " + e); }
             finally { suspend--; }
             if (suspend == 0)
                 foreach (var go in objects.ToArray())

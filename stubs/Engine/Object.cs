@@ -20,21 +20,13 @@ namespace UnityEngine
             return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !(o == null);
         public override bool Equals(object other) => other is Object o ? this == o : other is null && isDestroyed;
-        public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static void Destroy(Object obj) { if (!(obj is null)) EngineHost.MarkDestroy(obj); }
+        public static void Destroy(GameObject obj) { if (!(obj is null)) EngineHost.MarkDestroy(obj); }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            if (target is GameObject go) go.keepOnLoad = true;
-            else if (target is Component c && c.go != null) c.go.keepOnLoad = true;
-        }
+        public static void DontDestroyOnLoad(GameObject target) => target.keepOnLoad = true;
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -46,16 +38,11 @@ namespace UnityEngine
 
         internal Object RawClone() => (Object)MemberwiseClone();
 
-        static Object Clone(Object original, Transform parent)
+        // Instantiate is given a GameObject or one of its components.
+        static Object Clone(Object original)
         {
-            if (original is null || original.isDestroyed) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.go;
-            if (source == null)
-            {
-                var copy = original.RawClone();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            if (original == null) throw new ArgumentException("Instantiate was given no object.");
+            GameObject source = original as GameObject ?? ((Component)original).go;
             var map = new Dictionary<Object, Object>();
             GameObject clone;
             EngineHost.suspend++;
@@ -65,7 +52,6 @@ namespace UnityEngine
                 clone.name = source.name + "(Clone)";
                 if (source.isPrefab) clone.selfActive = true;
                 foreach (var pair in map) if (pair.Value is Component c && !(c is Transform)) Remap(c, map);
-                if (parent != null) clone.transform.SetParent(parent, false);
             }
             finally { EngineHost.suspend--; }
             EngineHost.Wake(clone);
@@ -105,7 +91,7 @@ namespace UnityEngine
             if (!fieldCache.TryGetValue(type, out var fields))
             {
                 var list = new List<FieldInfo>();
-                for (var t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                for (var t = type; t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (!f.FieldType.IsValueType) list.Add(f);
                 fieldCache[type] = fields = list.ToArray();
@@ -114,12 +100,6 @@ namespace UnityEngine
             {
                 var v = f.GetValue(c);
                 if (v is Object o) { if (map.TryGetValue(o, out var n)) f.SetValue(c, n); }
-                else if (v is Array a)
-                {
-                    var copy = (Array)a.Clone();
-                    if (a.Rank == 1) for (int i = 0; i < copy.Length; i++) if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var n)) copy.SetValue(n, i);
-                    f.SetValue(c, copy);
-                }
                 else if (v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
                 {
                     var copy = (IList)Activator.CreateInstance(v.GetType());

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Font : Object { }
 
-    public class Animation : Behaviour
+    public class Animation : Component
     {
         public bool Play() => true;
     }
@@ -17,16 +17,13 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 }

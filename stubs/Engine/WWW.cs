@@ -20,8 +20,7 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
 
-        public string url { get; }
-        public byte[] bytes { get; private set; } = Array.Empty<byte>();
+        byte[] bytes = Array.Empty<byte>();
         public string error { get; private set; }
         public bool isDone => true;
         public string text => Encoding.UTF8.GetString(bytes);
@@ -33,16 +32,15 @@ namespace UnityEngine
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
-            try { Fetch(form); }
+            try { Fetch(url, form); }
             catch (Exception e) { error = e is HttpRequestException ? "Cannot connect to destination host" : e is System.Threading.Tasks.TaskCanceledException ? "Request timeout" : e.Message; }
         }
 
-        void Fetch(WWWForm form)
+        void Fetch(string url, WWWForm form)
         {
             if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || (uri.Scheme != "http" && uri.Scheme != "https"))
             {
-                error = "<url> malformed";
+                error = "malformed URL";
                 return;
             }
             var target = Environment.GetEnvironmentVariable("WWW_HOST");

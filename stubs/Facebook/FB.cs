@@ -29,7 +29,6 @@ namespace Facebook.Unity
     {
         string Error { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        string RawResult { get; }
         bool Cancelled { get; }
     }
 
@@ -52,7 +51,7 @@ namespace Facebook.Unity
 
     public interface IAppInviteResult : IResult { }
 
-    internal class Result : ILoginResult, IGraphResult, IShareResult, IAppLinkResult, IAppInviteResult
+    internal class Result : ILoginResult, IGraphResult, IShareResult, IAppInviteResult
     {
         private static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
@@ -62,7 +61,6 @@ namespace Facebook.Unity
         public bool Cancelled { get; set; }
         public Texture2D Texture { get; set; }
         public string PostId { get; set; }
-        public string Url { get; set; }
 
         public static Result Of(Dictionary<string, object> answer)
         {
@@ -102,18 +100,8 @@ namespace Facebook.Unity
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             User user = BackendData.FindUser(Environment.GetEnvironmentVariable("FB_USER") ?? "");
-            Result result;
-            if (user == null)
-            {
-                result = Result.Of(new Dictionary<string, object> { { "cancelled", true } });
-                result.Cancelled = true;
-            }
-            else
-            {
-                userId = user.id;
-                result = Result.Of(new Dictionary<string, object> { { "user_id", user.id }, { "access_token", "token-" + user.id } });
-            }
-            if (callback != null) callback(result);
+            if (user != null) userId = user.id;
+            if (callback != null) callback(new Result { Cancelled = user == null });
         }
 
         public static void LogOut()
@@ -143,9 +131,9 @@ namespace Facebook.Unity
             }
             string[] segments = path.Split('/');
             string id = segments[0] == "me" ? userId : segments[0];
-            if (id == null) return Result.Failed("An active access token must be used to query information about the current user.");
+            if (id == null) return Result.Failed("Not signed in.");
             User user = BackendData.FindUser(id);
-            if (user == null) return Result.Failed("Unsupported get request. Object with ID '" + id + "' does not exist.");
+            if (user == null) return Result.Failed("No user " + id + ".");
 
             if (segments.Length == 2 && segments[1] == "picture")
             {
@@ -160,9 +148,7 @@ namespace Facebook.Unity
             {
                 return Result.Of(BackendData.FriendsPage(id, 0));
             }
-            if (segments.Length != 1) return Result.Failed("Unknown path components: " + path);
-
-            string fields = HttpUtility.ParseQueryString(queryString)["fields"] ?? "id,name";
+            string fields = HttpUtility.ParseQueryString(queryString)["fields"];
             var answer = new Dictionary<string, object>();
             foreach (string field in fields.Split(','))
             {
@@ -177,13 +163,11 @@ namespace Facebook.Unity
                     {
                         { "data", new Dictionary<string, object>
                             {
-                                { "height", int.Parse(size) }, { "width", int.Parse(size) }, { "is_silhouette", false },
                                 { "url", BackendServer.GraphBaseUrl + user.id + "/picture?height=" + size + "&width=" + size }
                             } }
                     };
                 }
             }
-            if (!answer.ContainsKey("id")) answer["id"] = user.id;
             return Result.Of(answer);
         }
 
@@ -193,10 +177,7 @@ namespace Facebook.Unity
         {
             Debug.Log("FeedShare: toId=" + toId + " link=" + link + " linkName=" + linkName + " linkCaption=" + linkCaption
                       + " linkDescription=" + linkDescription + " picture=" + picture + " mediaSource=" + mediaSource);
-            string postId = userId + "_" + (++postCount);
-            Result result = Result.Of(new Dictionary<string, object> { { "id", postId } });
-            result.PostId = postId;
-            if (callback != null) callback(result);
+            if (callback != null) callback(new Result { PostId = userId + "_" + (++postCount) });
         }
 
         public static class Mobile
@@ -205,7 +186,7 @@ namespace Facebook.Unity
             public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl, FacebookDelegate<IAppInviteResult> callback)
             {
                 Debug.Log("AppInvite: appLinkUrl=" + appLinkUrl + " previewImageUrl=" + previewImageUrl);
-                if (callback != null) callback(Result.Of(new Dictionary<string, object> { { "didComplete", true } }));
+                if (callback != null) callback(new Result());
             }
         }
     }

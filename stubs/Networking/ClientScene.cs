@@ -18,19 +18,19 @@ namespace UnityEngine.Networking
             var id = player.GetComponent<NetworkIdentity>();
             if (id == null)
             {
-                Debug.LogError("The PlayerPrefab does not have a NetworkIdentity. Please add a NetworkIdentity to the player prefab.");
+                Debug.LogError("The player prefab has no NetworkIdentity.");
                 return player;
             }
             localPlayers.Add(id);
             if (client.isConnected)
             {
-                NetworkServer.RunAsServer(() => NetworkServer.AddPlayerForConnection(client.connection.peer, player, 0));
+                NetworkServer.RunAsServer(() => NetworkServer.AddPlayerForConnection(client.connection.peer, player));
                 return player;
             }
             var state = NetHost.MakeState(id);
             state.isLocalPlayer = true;
             state.connectionToServer = client.connection;
-            client.connection.playerControllers.Add(new PlayerController(player, 0));
+            client.connection.playerControllers.Add(new PlayerController(player));
             NetHost.StartClientSide(player, true);
             return player;
         }

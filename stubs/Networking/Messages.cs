@@ -1,7 +1,7 @@
 // Stand-in for the engine's networking layer (UnityEngine.Networking): messages (MessageBase,
-// NetworkMessage, MsgType), NetworkInstanceId, NetworkCRC and the attributes the game's scripts carry.
+// NetworkMessage, MsgType), NetworkInstanceId, NetworkCRC, the attributes the game's scripts carry
+// and the sub-namespaces the game imports without using their types.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Networking
 {
@@ -15,10 +15,8 @@ namespace UnityEngine.Networking
 
     public class NetworkMessage
     {
-        public short msgType;
         public NetworkConnection conn;
         public NetworkReader reader;
-        public int channelId;
 
         public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
         {
@@ -30,46 +28,38 @@ namespace UnityEngine.Networking
 
     public class MsgType
     {
-        public const short Command = 5;
         public const short Connect = 32;
         public const short Disconnect = 33;
     }
 
-    public struct NetworkInstanceId : IEquatable<NetworkInstanceId>
+    public struct NetworkInstanceId
     {
-        readonly uint m_Value;
+        public NetworkInstanceId(uint value) { Value = value; }
 
-        public NetworkInstanceId(uint value) { m_Value = value; }
-
-        public uint Value => m_Value;
-        public bool IsEmpty() { return m_Value == 0; }
+        public uint Value { get; }
+        public bool IsEmpty() { return Value == 0; }
 
         public static NetworkInstanceId Zero => new NetworkInstanceId(0);
-        public static NetworkInstanceId Invalid => new NetworkInstanceId(uint.MaxValue);
 
-        public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) { return a.m_Value == b.m_Value; }
-        public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) { return a.m_Value != b.m_Value; }
-        public bool Equals(NetworkInstanceId other) { return m_Value == other.m_Value; }
-        public override bool Equals(object obj) { return obj is NetworkInstanceId other && other.m_Value == m_Value; }
-        public override int GetHashCode() { return (int)m_Value; }
-        public override string ToString() { return m_Value.ToString(); }
+        public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) { return a.Value == b.Value; }
+        public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) { return a.Value != b.Value; }
+        public override string ToString() { return Value.ToString(); }
     }
 
+    // Registers a script for the engine's checks; nothing is checked here.
     public class NetworkCRC
     {
-        static readonly Dictionary<string, int> scripts = new Dictionary<string, int>();
-
-        public static void RegisterBehaviour(string name, int channel) { scripts[name] = channel; }
+        public static void RegisterBehaviour(string name, int channel) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class SyncVarAttribute : Attribute { public string hook; }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class CommandAttribute : Attribute { public int channel = 0; }
+    public class CommandAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class ClientRpcAttribute : Attribute { public int channel = 0; }
+    public class ClientRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ServerAttribute : Attribute { }
@@ -79,25 +69,19 @@ namespace UnityEngine.Networking
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ClientAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ClientCallbackAttribute : Attribute { }
 }
 
 namespace UnityEngine.Networking.NetworkSystem
 {
-    // The game imports this namespace; the engine's ready-made messages live here.
-    public class EmptyMessage : MessageBase { }
+    internal static class NetworkSystemNamespace { }
 }
 
 namespace UnityEngine.Networking.Types
 {
-    // The game imports this namespace; the engine's network ids live here.
-    public enum NetworkID : ulong { Invalid = ulong.MaxValue }
+    internal static class TypesNamespace { }
 }
 
 namespace UnityEngine.Networking.Match
 {
-    // The game imports this namespace; the engine's matchmaking types live here.
-    public class MatchInfo { }
+    internal static class MatchNamespace { }
 }

@@ -86,13 +86,7 @@ namespace UnityEngine.Networking
             queue.Add(action);
         }
 
-        // Runs the engine's start callbacks of a newly spawned object on the side they belong to.
-        public static void StartServerSide(GameObject go)
-        {
-            foreach (var nb in go.GetComponents<NetworkBehaviour>())
-                Run(Server, nb.OnStartServer);
-        }
-
+        // Runs the engine's client start callbacks of a newly spawned object on the client side.
         public static void StartClientSide(GameObject go, bool localPlayer)
         {
             foreach (var nb in go.GetComponents<NetworkBehaviour>())

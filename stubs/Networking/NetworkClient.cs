@@ -7,33 +7,25 @@ namespace UnityEngine.Networking
 {
     public class NetworkClient
     {
-        static readonly List<NetworkClient> s_Clients = new List<NetworkClient>();
-        static bool s_IsActive;
+        internal static readonly List<NetworkClient> allClients = new List<NetworkClient>();
 
         internal readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
-        NetworkConnection m_Connection;
 
-        public static List<NetworkClient> allClients => s_Clients;
-        public static bool active => s_IsActive;
-
-        public string serverIp { get; private set; } = "";
-        public int serverPort { get; private set; }
-        public NetworkConnection connection => m_Connection;
-        public bool isConnected => m_Connection != null && m_Connection.isConnected;
+        public static bool active { get; private set; }
+        public NetworkConnection connection { get; private set; }
+        public bool isConnected => connection != null && connection.isConnected;
 
         public NetworkClient()
         {
             NetHost.Ensure();
-            s_Clients.Add(this);
+            allClients.Add(this);
         }
 
         public void Connect(string serverIp, int serverPort)
         {
-            this.serverIp = serverIp;
-            this.serverPort = serverPort;
-            s_IsActive = true;
-            if (m_Connection != null && m_Connection.isConnected) m_Connection.Disconnect();
-            m_Connection = NetworkServer.Accept(this, serverIp, serverPort);
+            active = true;
+            if (isConnected) connection.Disconnect();
+            connection = NetworkServer.Accept(this, serverPort);
         }
 
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler)
@@ -41,37 +33,19 @@ namespace UnityEngine.Networking
             handlers[msgType] = handler;
         }
 
-        public bool Send(short msgType, MessageBase msg)
-        {
-            if (m_Connection == null)
-            {
-                Debug.LogError("NetworkClient Send with no connection");
-                return false;
-            }
-            if (!m_Connection.isConnected)
-            {
-                Debug.LogError("NetworkClient Send when not connected to a server");
-                return false;
-            }
-            return m_Connection.Send(msgType, msg);
-        }
-
-        public void Disconnect()
-        {
-            if (m_Connection != null) m_Connection.Disconnect();
-        }
+        public bool Send(short msgType, MessageBase msg) => connection.Send(msgType, msg);
 
         public void Shutdown()
         {
-            Disconnect();
-            s_Clients.Remove(this);
-            if (s_Clients.Count == 0) s_IsActive = false;
+            connection.Disconnect();
+            allClients.Remove(this);
+            if (allClients.Count == 0) active = false;
         }
 
         internal static void ResetState()
         {
-            s_Clients.Clear();
-            s_IsActive = false;
+            allClients.Clear();
+            active = false;
         }
     }
 }

@@ -6,23 +6,14 @@ namespace UnityEngine.Networking
 {
     public class PlayerController
     {
-        public short playerControllerId;
-        public NetworkIdentity unetView;
         public GameObject gameObject;
 
-        public PlayerController(GameObject go, short playerControllerId)
-        {
-            gameObject = go;
-            unetView = go.GetComponent<NetworkIdentity>();
-            this.playerControllerId = playerControllerId;
-        }
+        public PlayerController(GameObject go) { gameObject = go; }
     }
 
     public class NetworkConnection
     {
         public int connectionId;
-        public string address;
-        public bool isReady = true;
         public List<PlayerController> playerControllers = new List<PlayerController>();
 
         internal bool connected;
@@ -36,7 +27,7 @@ namespace UnityEngine.Networking
         {
             if (!connected)
             {
-                Debug.LogError("NetworkConnection Send when not connected [connectionId=" + connectionId + "]");
+                Debug.LogError("Send on a closed connection");
                 return false;
             }
             var writer = new NetworkWriter();
@@ -50,7 +41,7 @@ namespace UnityEngine.Networking
         internal void Receive(short msgType, byte[] bytes)
         {
             if (!connected && msgType != MsgType.Disconnect) return;
-            var netMsg = new NetworkMessage { msgType = msgType, conn = this, reader = new NetworkReader(bytes), channelId = 0 };
+            var netMsg = new NetworkMessage { conn = this, reader = new NetworkReader(bytes) };
             NetworkMessageDelegate handler;
             if (client != null)
             {
@@ -63,7 +54,7 @@ namespace UnityEngine.Networking
                 if (handler != null) NetHost.Run(NetHost.Server, () => handler(netMsg));
             }
             if (handler == null && msgType != MsgType.Connect && msgType != MsgType.Disconnect)
-                Debug.LogError("Unknown message ID " + msgType + " connId:" + connectionId);
+                Debug.LogError("Unknown message ID " + msgType + " on connection " + connectionId);
         }
 
         // Closes both ends; the server destroys the player objects of the connection, and each end's
@@ -79,11 +70,6 @@ namespace UnityEngine.Networking
             var b = peer;
             NetHost.Post(() => a.Receive(MsgType.Disconnect, new byte[0]));
             if (b != null) NetHost.Post(() => b.Receive(MsgType.Disconnect, new byte[0]));
-        }
-
-        public override string ToString()
-        {
-            return string.Format("hostId: 0 connectionId: {0} isReady: {1} channel count: 2", connectionId, isReady);
         }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.Networking
 
         public NetworkInstanceId netId => State?.netId ?? NetworkInstanceId.Zero;
         public bool isLocalPlayer => State?.isLocalPlayer ?? false;
-        public NetworkConnection connectionToClient => State?.connectionToClient;
         public NetworkConnection connectionToServer => State?.connectionToServer;
         public ReadOnlyCollection<NetworkConnection> observers => (State?.observers ?? new List<NetworkConnection>()).AsReadOnly();
 
@@ -30,17 +29,6 @@ namespace UnityEngine.Networking
                 return s != null && s.serverOnly;
             }
         }
-
-        public bool isClient
-        {
-            get
-            {
-                var s = State;
-                return NetworkClient.active && s != null && (s.isLocalPlayer || (!s.netId.IsEmpty() && NetHost.AnyClientConnected()));
-            }
-        }
-
-        public bool hasAuthority => isLocalPlayer || (isServer && connectionToClient == null);
 
         // Asks each NetworkBehaviour (NetworkProximityChecker) on the object which connections observe
         // it; with none answering, an initial rebuild gives every connection. The owner always observes.

@@ -10,24 +10,23 @@ namespace UnityEngine.Networking
         public string networkAddress = "localhost";
         public int networkPort = 7777;
         public GameObject playerPrefab;
-        public bool dontDestroyOnLoad = true;
         public NetworkClient client;
 
         void Awake()
         {
-            if (singleton != null && singleton != this && dontDestroyOnLoad)
+            if (singleton != null && singleton != this)
             {
                 Destroy(gameObject);
                 return;
             }
             singleton = this;
-            if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
+            DontDestroyOnLoad(gameObject);
         }
 
         public NetworkClient StartClient()
         {
             client = new NetworkClient();
-            client.RegisterHandler(MsgType.Disconnect, OnClientDisconnectInternal);
+            client.RegisterHandler(MsgType.Disconnect, OnDisconnected);
             client.Connect(networkAddress, networkPort);
             if (playerPrefab != null) ClientScene.AddLocalPlayer(client, playerPrefab);
             return client;
@@ -37,7 +36,6 @@ namespace UnityEngine.Networking
         {
             if (client != null)
             {
-                client.Disconnect();
                 client.Shutdown();
                 client = null;
             }
@@ -45,7 +43,7 @@ namespace UnityEngine.Networking
         }
 
         // The server went away: the client stops, as the engine's manager does by default.
-        void OnClientDisconnectInternal(NetworkMessage netMsg)
+        void OnDisconnected(NetworkMessage netMsg)
         {
             if (client != null && ReferenceEquals(netMsg.conn, client.connection)) StopClient();
         }

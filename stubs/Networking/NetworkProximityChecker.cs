@@ -12,7 +12,5 @@ namespace UnityEngine.Networking
                 if (conn != null && OnCheckObserver(conn)) observers.Add(conn);
             return true;
         }
-
-        public override bool OnCheckObserver(NetworkConnection newObserver) { return true; }
     }
 }

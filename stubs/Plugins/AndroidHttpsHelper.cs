@@ -1,19 +1,10 @@
 // Stand-in for the AndroidHttpsHelper plug-in, which adds trusted certificates on Android.
-// Here it only records the certificates it is given.
+// Here requests go to the backend stand-in over plain HTTP, so it only records what it is given.
 using System.Collections.Generic;
-using UnityEngine;
 
 public static class AndroidHttpsHelper
 {
     public static readonly List<string> Certificates = new List<string>();
 
-    static AndroidHttpsHelper()
-    {
-        EngineHost.ResetEvent += () => Certificates.Clear();
-    }
-
-    public static void AddCertificate(string certificate)
-    {
-        Certificates.Add(certificate);
-    }
+    public static void AddCertificate(string certificate) { Certificates.Add(certificate); }
 }
