@@ -82,16 +82,7 @@ public static class HelperClass {
 		WWWForm form = new WWWForm ();
 		form.AddField ("type", "world_ranking");
 		form.AddField ("id_facebook", _fbId);
-
-		using (WWW www = new WWW (URLManager.instance.mainURL, form)) {
-			yield return www;
-			if (www.error != null) {
-				Debug.Log ("can not load world ranking :" + www.error);
-				GoogleAnalyticsV4.instance.LogEvent ("Error", "GetWorldRanking", www.error, 1);
-			} else {
-				SetRanking (www.text, _rows);
-			}
-		}
+		return LoadRanking (form, _rows);
 	}
 
 	/// <summary>
@@ -104,12 +95,16 @@ public static class HelperClass {
 		form.AddField ("type", "friend_ranking");
 		form.AddField ("id_facebook", FacebookManager.Instance.faceBookId);
 		form.AddField ("friends", string.Join (",", _ids.ToArray ()));
+		return LoadRanking (form, _rows);
+	}
 
+	static IEnumerator LoadRanking(WWWForm form, List<PlayerRanking> _rows)
+	{
 		using (WWW www = new WWW (URLManager.instance.mainURL, form)) {
 			yield return www;
 			if (www.error != null) {
-				Debug.Log ("can not load friend ranking :" + www.error);
-				GoogleAnalyticsV4.instance.LogEvent ("Error", "GetFriendRanking", www.error, 1);
+				Debug.Log ("can not load ranking :" + www.error);
+				GoogleAnalyticsV4.instance.LogEvent ("Error", "LoadRanking", www.error, 1);
 			} else {
 				SetRanking (www.text, _rows);
 			}

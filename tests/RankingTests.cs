@@ -195,7 +195,7 @@ public class RankingTests
 			Environment.SetEnvironmentVariable("WWW_HOST", "127.0.0.1:" + port);
 			OpenFriends(run);
 			Assert.Equal(Friends.Take(2), FacebookManager.Instance._friendId);
-			Assert.Contains("can not load friend ranking", run.Log);
+			Assert.Contains("can not load ranking", run.Log);
 			Assert.False(UIManagerGamePlay.instance.waitingPanel.activeSelf);
 		}
 	}
