@@ -168,6 +168,13 @@ public static class Scenes
 
 		foreach (GameObject root in roots) FillTree(root);
 		fm.getNickName.playerNickName = fm.playerNickName;
+		// The menu: the topic icons and the topic pages in the category panel, the player's
+		// profile beside them.
+		Move(uim.categoryPanel, uim.categoryIcon, uim.beforeGamePlay, uim.profile);
+		uim.categoryIcon.SetActive(true);
+		Move(uim.categoryIcon, gi.iconGrid);
+		Move(uim.beforeGamePlay, gi.menuGrid);
+		Move(uim.profile, fm.playerName, fm.playerNickName, fm.playerImage, fm.playerScore, fm.playerRank);
 		Activate(roots.ToArray());
 	}
 

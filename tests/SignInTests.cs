@@ -55,7 +55,7 @@ public class SignInTests
 			run.Wait(1);
 			Assert.False(FB.IsLoggedIn);
 			Assert.True(Ui.loginPanel.activeSelf && Ui.loginButtons.activeInHierarchy);
-			Assert.False(Ui.categoryIcon.activeSelf);
+			Assert.False(Ui.profile.activeSelf);
 			Assert.Contains("FB is not logged in", run.Log);
 		}
 	}

@@ -25,6 +25,7 @@ public class TopicPageTests
 	static void Open(GameRun run, int n)
 	{
 		run.Do("GetGameIcon.CloseAllMenu");
+		run.Do("UIManagerGamePlay.MainMenuStartHome");
 		run.Do("icon" + n + ".OnClick");
 		run.Wait(2);
 	}
