@@ -93,6 +93,7 @@ public static class Scenes
 		Move(uim.errorPopUp, uim.errorPopUpText);
 		Move(uim.textBox, uim.TextBoxText);
 		Move(uim.disconnectPanel, uim.disconnectText);
+		Move(uim.uiRanking, uim.worldRankingPanel, uim.friendRankingPanel);
 		roots.Add(ui);
 
 		GameObject icons = Root("GetGameIcon", typeof(GetGameIcon));

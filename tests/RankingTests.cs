@@ -68,10 +68,10 @@ public class RankingTests
 		using (var run = Start()) {
 			OpenFriends(run);
 			var rows = FacebookManager.Instance._playerRanking;
-			Assert.Equal(new[] { "Somchai Jaidee", "Anan Wongsa", "Ploy Chaiyaporn", "Malee Srisuk", "Niran Kaewmanee", "Kanya Thongdee" }, Names(rows));
+			Assert.Equal(new[] { "Anan Wongsa", "Ploy Chaiyaporn", "Malee Srisuk", "Niran Kaewmanee", "Kanya Thongdee" }, Names(rows));
 			// Five friends in three pages of two, the own id left out.
 			Assert.Equal(Friends, FacebookManager.Instance._friendId);
-			Assert.Equal(600, FacebookManager.Instance.countChildActive.GetComponent<RectTransform>().sizeDelta.y);
+			Assert.Equal(500, FacebookManager.Instance.countChildActive.GetComponent<RectTransform>().sizeDelta.y);
 			Assert.True(UIManagerGamePlay.instance.friendPanel.activeSelf);
 			Assert.False(UIManagerGamePlay.instance.waitingPanel.activeSelf);
 			// Within ten minutes the panel opens on the rows it has, with no Graph request.

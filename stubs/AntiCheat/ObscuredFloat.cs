@@ -40,6 +40,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             return value.Decrypt();
         }
 
+        public override string ToString()
+        {
+            return Decrypt().ToString();
+        }
+
         public string ToString(string format)
         {
             return Decrypt().ToString(format);

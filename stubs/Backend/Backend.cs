@@ -255,7 +255,7 @@ namespace Backend
 
                 case "friend_ranking":
                 {
-                    var ids = new HashSet<string>((args["friends"] ?? "").Split(',')) { id };
+                    var ids = new HashSet<string>((args["friends"] ?? "").Split(','));
                     return Ranking(BackendData.Users.Where(u => ids.Contains(u.id)).OrderByDescending(BackendData.Total).ToList(), user);
                 }
 
@@ -303,7 +303,8 @@ namespace Backend
                 }
                 rows.Add(row);
             }
-            int myRank = me != null && BackendData.Total(me) > 0 ? users.IndexOf(me) + 1 : 0;
+            // The player's own score and rank are those of the world ranking.
+            int myRank = me != null && BackendData.Total(me) > 0 ? BackendData.TotalOrder().IndexOf(me) + 1 : 0;
             return new Dictionary<string, object>
             {
                 { "data", rows }, { "my_score", S(BackendData.Total(me)) }, { "my_rank", S(myRank) }
