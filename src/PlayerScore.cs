@@ -370,7 +370,7 @@ public class PlayerScore : NetworkBehaviour {
 
 
             playerScoreFloat = _playerScoreFloat + (_score * 5 + 50);
-            _playerScoreFloat = _score * 5 + 50;
+            _playerScoreFloat = playerScoreFloat;
 
         }
     }

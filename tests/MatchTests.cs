@@ -196,6 +196,13 @@ public class MatchTests
 			Window(1, 0.9f);
 			Assert.Equal(55, Answer(run, true)); // 0.x s left counts as 1
 			Assert.Equal(155, Score(Player));
+			// A bot's answers add up the same way.
+			PlayerScore bot = GameObject.FindGameObjectsWithTag("Player").Select(p => p.GetComponent<PlayerScore>()).First(p => p.isBot);
+			float before = bot.playerScoreFloat;
+			bot.SetScoreFromGamePlay(8);
+			bot.SetScoreFromGamePlay(1);
+			bot.SetScoreFromGamePlay(1);
+			Assert.Equal(before + 200, bot.playerScoreFloat);
 		}
 	}
 
