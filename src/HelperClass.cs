@@ -163,7 +163,10 @@ public static class HelperClass {
 		FacebookManager.Instance.playerRank.text = dict ["my_rank"].ToString ();
 	}
 
-	static string GetValue(Dictionary<string, object> _dict, string _key)
+	/// <summary>
+	/// The value of _key as a string, or empty when the entry has no such key or it is null.
+	/// </summary>
+	public static string GetValue(Dictionary<string, object> _dict, string _key)
 	{
 		if (_dict.ContainsKey (_key) && _dict [_key] != null)
 			return _dict [_key].ToString ();

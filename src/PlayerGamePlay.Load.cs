@@ -44,9 +44,9 @@ public partial class PlayerGamePlay
             for (int i = 0; i < dataArray.Count; i++)
             {
                 Dictionary<string, object> subDict = (Dictionary<string, object>)dataArray[i];
-                questionList.Add(new QuestionList(GetData(subDict, "type"), GetData(subDict, "id"), GetData(subDict, "image"),
-                    GetData(subDict, "question"), GetData(subDict, "answer"), GetData(subDict, "choice1"), GetData(subDict, "choice2"),
-                    GetData(subDict, "choice3"), GetData(subDict, "choice4"), GetData(subDict, "choice5")));
+                questionList.Add(new QuestionList(HelperClass.GetValue(subDict, "type"), HelperClass.GetValue(subDict, "id"), HelperClass.GetValue(subDict, "image"),
+                    HelperClass.GetValue(subDict, "question"), HelperClass.GetValue(subDict, "answer"), HelperClass.GetValue(subDict, "choice1"), HelperClass.GetValue(subDict, "choice2"),
+                    HelperClass.GetValue(subDict, "choice3"), HelperClass.GetValue(subDict, "choice4"), HelperClass.GetValue(subDict, "choice5")));
             }
         }
 
@@ -57,14 +57,5 @@ public partial class PlayerGamePlay
 
         IstartCheckLoad = true;
         StartCoroutine(StartCheckLoadAllDone());
-    }
-
-    static string GetData(Dictionary<string, object> _dict, string _key)
-    {
-        if (_dict.ContainsKey(_key) && _dict[_key] != null)
-        {
-            return _dict[_key].ToString();
-        }
-        return string.Empty;
     }
 }

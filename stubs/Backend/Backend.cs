@@ -285,7 +285,7 @@ namespace Backend
 
         /// <summary>
         /// Rows in the given (total-score) order: each player's three best topics with score and
-        /// topic rank; my_score/my_rank are the asking player's total and place in these rows.
+        /// topic rank; my_score/my_rank are the asking player's total and world rank.
         /// </summary>
         private static Dictionary<string, object> Ranking(List<User> users, User me)
         {
@@ -303,7 +303,6 @@ namespace Backend
                 }
                 rows.Add(row);
             }
-            // The player's own score and rank are those of the world ranking.
             int myRank = me != null && BackendData.Total(me) > 0 ? BackendData.TotalOrder().IndexOf(me) + 1 : 0;
             return new Dictionary<string, object>
             {
@@ -316,10 +315,16 @@ namespace Backend
         {
             Topic topic = BackendData.Topics.FirstOrDefault(t => t.id == subject);
             if (topic == null) return new List<Question>();
-            uint seed = 2166136261; // FNV-1a: string.GetHashCode differs between runs
-            foreach (char c in roomId ?? "") seed = (seed ^ c) * 16777619;
-            var random = new Random((int)seed);
+            var random = new Random((int)Fnv(roomId ?? ""));
             return topic.questions.OrderBy(q => random.Next()).Take(10).ToList();
+        }
+
+        /// <summary>FNV-1a of the text: the same in every run, where string.GetHashCode is not.</summary>
+        private static uint Fnv(string text)
+        {
+            uint hash = 2166136261;
+            foreach (char c in text) hash = (hash ^ c) * 16777619;
+            return hash;
         }
 
         /// <summary>
@@ -328,8 +333,7 @@ namespace Backend
         /// </summary>
         private static byte[] Png(string path, NameValueCollection args)
         {
-            uint hash = 2166136261;
-            foreach (char c in path) hash = (hash ^ c) * 16777619;
+            uint hash = Fnv(path);
             int w, h;
             if (!int.TryParse(args["width"] ?? args["height"], out w)) w = 2 + (int)(hash % 8);
             if (!int.TryParse(args["height"] ?? args["width"], out h)) h = w;

@@ -42,18 +42,10 @@ namespace UnityEngine.Networking
         {
             if (!connected && msgType != MsgType.Disconnect) return;
             var netMsg = new NetworkMessage { conn = this, reader = new NetworkReader(bytes) };
-            NetworkMessageDelegate handler;
-            if (client != null)
-            {
-                if (!client.handlers.TryGetValue(msgType, out handler)) handler = null;
-                if (handler != null) NetHost.Run(NetHost.Client, () => handler(netMsg));
-            }
-            else
-            {
-                if (!NetworkServer.handlers.TryGetValue(msgType, out handler)) handler = null;
-                if (handler != null) NetHost.Run(NetHost.Server, () => handler(netMsg));
-            }
-            if (handler == null && msgType != MsgType.Connect && msgType != MsgType.Disconnect)
+            var handlers = client != null ? client.handlers : NetworkServer.handlers;
+            if (handlers.TryGetValue(msgType, out var handler))
+                NetHost.Run(client != null ? NetHost.Client : NetHost.Server, () => handler(netMsg));
+            else if (msgType != MsgType.Connect && msgType != MsgType.Disconnect)
                 Debug.LogError("Unknown message ID " + msgType + " on connection " + connectionId);
         }
 
