@@ -1,6 +1,7 @@
 // Test helper: one run of the game as the start makes it, on the simulated clock.
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,31 @@ public sealed class GameRun : IDisposable
 		Environment.SetEnvironmentVariable("BACKEND_DATA", dataFile);
 		Console.SetOut(output);
 		if (start) Program.Start();
+	}
+
+	/// <summary>Started, scene 1 loaded with its topics and, with a user, signed in.</summary>
+	public static GameRun SignedIn(string fbUser)
+	{
+		var run = new GameRun(fbUser);
+		run.Wait(20);
+		if (fbUser != null) {
+			run.Do("FacebookManager.FBlogin");
+			run.Wait(2);
+		}
+		return run;
+	}
+
+	/// <summary>The backend's data file as the build copies it.</summary>
+	public static readonly string DataJson = Path.Combine(AppContext.BaseDirectory, "data.json");
+
+	/// <summary>A changed copy of the backend's data file, in a temp file.</summary>
+	public static string DataFile(Action<JsonNode> change)
+	{
+		JsonNode data = JsonNode.Parse(File.ReadAllText(DataJson));
+		change(data);
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file, data.ToJsonString());
+		return file;
 	}
 
 	/// <summary>Runs a typed line of the start and gives what it printed.</summary>

@@ -26,10 +26,7 @@ public class MatchTests
 	/// <summary>Signed in, topic 2's page open, JointGame clicked.</summary>
 	static GameRun Join()
 	{
-		var run = new GameRun(fbUser: Me);
-		run.Wait(20);
-		run.Do("FacebookManager.FBlogin");
-		run.Wait(5);
+		var run = GameRun.SignedIn(Me);
 		run.Do("icon2.OnClick");
 		run.Wait(2);
 		run.Do("UIManagerGamePlay.JointGame");

@@ -14,14 +14,7 @@ public class MoreGamesTests
 	const string User = "100000000000001";
 
 	/// <summary>A copy of the backend's data file with one list replaced.</summary>
-	static string Data(string key, string json)
-	{
-		JsonNode data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
-		data[key] = JsonNode.Parse(json);
-		string file = Path.Combine(Path.GetTempPath(), "moregames-" + Guid.NewGuid() + ".json");
-		File.WriteAllText(file, data.ToJsonString());
-		return file;
-	}
+	static string Data(string key, string json) => GameRun.DataFile(d => d[key] = JsonNode.Parse(json));
 
 	static string Game(string name, string platform, string image, string link, string android = "")
 	{
@@ -40,9 +33,6 @@ public class MoreGamesTests
 
 	static PlayerScore Join(GameRun run)
 	{
-		run.Wait(20);
-		run.Do("FacebookManager.FBlogin");
-		run.Wait(5);
 		run.Do("icon1.OnClick");
 		run.Wait(5);
 		run.Do("UIManagerGamePlay.JointGame");
@@ -95,7 +85,7 @@ public class MoreGamesTests
 	[Fact]
 	public void AScoreOver2000ShowsTheHackPopupReportsAndRestarts()
 	{
-		using (var run = new GameRun(fbUser: User)) {
+		using (var run = GameRun.SignedIn(User)) {
 			PlayerScore local = Join(run);
 			int splashes = EngineHost.Objects.Count(o => o.GetComponent<Splashscreen>() != null);
 			run.Do("set " + local.name + ".playerScoreFloat 2100");
@@ -162,7 +152,7 @@ public class MoreGamesTests
 	[Fact]
 	public void OnlyATamperedScoreReachesPlayerHack()
 	{
-		using (var run = new GameRun(fbUser: User)) {
+		using (var run = GameRun.SignedIn(User)) {
 			PlayerScore local = Join(run);
 			local._playerScoreFloat = 500f;
 			run.Wait(1);

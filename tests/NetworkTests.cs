@@ -14,9 +14,7 @@ public class NetworkTests
 	/// <summary>Signed in and topic 1's page open.</summary>
 	static GameRun SignedIn()
 	{
-		var run = new GameRun(fbUser: "100000000000001");
-		run.Wait(20);
-		run.Do("FacebookManager.FBlogin");
+		var run = GameRun.SignedIn("100000000000001");
 		run.Do("icon1.OnClick");
 		return run;
 	}

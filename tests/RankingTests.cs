@@ -13,16 +13,7 @@ public class RankingTests
 	static readonly string[] Friends = { "100000000000002", "100000000000003", "100000000000004", "100000000000005", "100000000000006" };
 
 	/// <summary>The game started, the topics loaded and, with a user, signed in.</summary>
-	static GameRun Start(string user = Me)
-	{
-		var run = new GameRun(fbUser: user);
-		run.Wait(20);
-		if (user != null) {
-			run.Do("FacebookManager.FBlogin");
-			run.Wait(2);
-		}
-		return run;
-	}
+	static GameRun Start(string user = Me) => GameRun.SignedIn(user);
 
 	/// <summary>
 	/// FacebookManager's friend ranking, as its button opens it. Its first load waits one real

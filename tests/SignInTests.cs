@@ -12,14 +12,7 @@ public class SignInTests
 	static FacebookManager Fb => FacebookManager.Instance;
 	static UIManagerGamePlay Ui => UIManagerGamePlay.instance;
 
-	static GameRun SignedIn(string user = Somchai)
-	{
-		var run = new GameRun(fbUser: user);
-		run.Wait(20);
-		run.Do("FacebookManager.FBlogin");
-		run.Wait(2);
-		return run;
-	}
+	static GameRun SignedIn(string user = Somchai) => GameRun.SignedIn(user);
 
 	static void OpenList(GameRun run)
 	{
@@ -92,9 +85,7 @@ public class SignInTests
 	[Fact]
 	public void BrokenarrowSendsEveryStartToGuest()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "signin-brokenarrow.json");
-		string original = File.ReadAllText(BackendData.DefaultFile);
-		File.WriteAllText(data, original.Replace("\"brokenarrow\": \"\"", "\"brokenarrow\": \"brokenarrow\""));
+		string data = GameRun.DataFile(d => d["version"][0]["brokenarrow"] = "brokenarrow");
 		using (var run = new GameRun(fbUser: Somchai, dataFile: data)) {
 			run.Wait(20);
 			Assert.True(Splashscreen.Instance.brokenarrow);

@@ -8,23 +8,11 @@ using Xunit;
 
 public class StartUpTests
 {
-	static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data.json");
-
-	/// <summary>A changed copy of the data file, in a temp file.</summary>
-	static string DataFile(Action<JsonNode> change)
-	{
-		JsonNode data = JsonNode.Parse(File.ReadAllText(Data));
-		change(data);
-		string file = Path.GetTempFileName();
-		File.WriteAllText(file, data.ToJsonString());
-		return file;
-	}
-
 	[Fact]
 	public void VersionGateShowsMaintenanceThenUpdateThenLoadsTheGame()
 	{
-		string close = DataFile(d => d["version"][0]["server"] = "close");
-		string major = DataFile(d => { d["version"][0]["major"] = "3"; d["urls"][0]["imageURL"] = "https://cdn2.quiz.example/img/"; });
+		string close = GameRun.DataFile(d => d["version"][0]["server"] = "close");
+		string major = GameRun.DataFile(d => { d["version"][0]["major"] = "3"; d["urls"][0]["imageURL"] = "https://cdn2.quiz.example/img/"; });
 		using (var run = new GameRun(dataFile: close)) {
 			run.Wait(5);
 			Splashscreen splash = Splashscreen.Instance;
@@ -41,7 +29,7 @@ public class StartUpTests
 			Assert.Equal("มีเวอร์ชั่นใหม่ กรุณาอัพเดท", splash.detailVersion.text);
 			Assert.Contains("OpenURL: https://play.example/store/apps/details?id=example.quiz", run.Do("Splashscreen.OnClick"));
 
-			BackendServer.Start(Data);
+			BackendServer.Start(GameRun.DataJson);
 			run.Do("Splashscreen.ReStartGame");
 			run.Wait(5);
 			Assert.False(splash.newVersionPanel.activeSelf);
@@ -79,7 +67,7 @@ public class StartUpTests
 	[Fact]
 	public void ServerCloseComesBeforeAHigherMajor()
 	{
-		string file = DataFile(d => { d["version"][0]["server"] = "close"; d["version"][0]["major"] = "3"; d["version"][0]["detailsv"] = "Back at noon"; });
+		string file = GameRun.DataFile(d => { d["version"][0]["server"] = "close"; d["version"][0]["major"] = "3"; d["version"][0]["detailsv"] = "Back at noon"; });
 		using (var run = new GameRun(dataFile: file)) {
 			run.Wait(5);
 			Assert.Null(GameRun.Find<UIManagerGamePlay>());
@@ -91,8 +79,8 @@ public class StartUpTests
 	[Fact]
 	public void OnlyANewIconVersionDeletesTheCachedImages()
 	{
-		string v1 = DataFile(d => d["version"][0]["server"] = "close");
-		string v2 = DataFile(d => { d["version"][0]["server"] = "close"; d["version"][1]["iconversion"] = "2"; });
+		string v1 = GameRun.DataFile(d => d["version"][0]["server"] = "close");
+		string v2 = GameRun.DataFile(d => { d["version"][0]["server"] = "close"; d["version"][1]["iconversion"] = "2"; });
 		using (var run = new GameRun(dataFile: v1, start: false)) {
 			string cached = Path.Combine(Application.persistentDataPath, "Data", "topic", "1.png");
 			Directory.CreateDirectory(Path.GetDirectoryName(cached));

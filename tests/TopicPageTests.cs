@@ -9,16 +9,7 @@ public class TopicPageTests
 	const string Me = "100000000000001", Anan = "100000000000003";
 
 	/// <summary>The game started and, with a user, signed in; the topics are loaded.</summary>
-	static GameRun Start(string user)
-	{
-		var run = new GameRun(fbUser: user);
-		run.Wait(20);
-		if (user != null) {
-			run.Do("FacebookManager.FBlogin");
-			run.Wait(5);
-		}
-		return run;
-	}
+	static GameRun Start(string user) => GameRun.SignedIn(user);
 
 	static GetTopic Topic(int n) => GetGameIcon.instance.menuGrid.transform.GetChild(n - 1).GetComponent<GetTopic>();
 
