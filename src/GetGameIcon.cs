@@ -244,6 +244,8 @@ public class GetGameIcon : MonoBehaviour {
 		for (int t = 0; t < iconList.Count; t++) {
 			if(menuGrid.transform.GetChild (t).GetComponent<GetTopic> ().gameID == topicID){
 				menuGrid.transform.GetChild (t).gameObject.SetActive (true);
+				FacebookManager.Instance.topicPlayer = menuGrid.transform.GetChild (t).GetComponent<GetTopic> ().topicname1;
+				FacebookManager.Instance.playerPointScore = menuGrid.transform.GetChild (t).GetComponent<GetTopic> ().playerScoreText;
 				
 			}
 			

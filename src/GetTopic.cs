@@ -100,6 +100,8 @@ public class GetTopic : MonoBehaviour
 		int addScore = (int)float.Parse (_addScore);
 
 		playerScoreText.text = addScore.ToString ("N0");
+		playerScore = addScore.ToString ();
+		UIManagerGamePlay.instance.SetPlayerScoreInTopic (playerScore);
 	}
 
 

@@ -118,7 +118,7 @@ public class RankingTests
 
 			run.Do("icon2.OnClick");
 			string share = run.Do("FacebookManager.ShareWithFriends");
-			Assert.Contains("linkName=Somchai Jaidee แข่งแฟนพันธุ์แท้ ", share);
+			Assert.Contains("linkName=Somchai Jaidee แข่งแฟนพันธุ์แท้ Movies ได้ 300 คะแนน", share);
 			Assert.Contains("picture=https://cdn.quiz.example/img/2.png", share);
 			Assert.Matches("\n" + Me + "_\\d+\n", share);
 

@@ -131,6 +131,10 @@ public class TopicPageTests
 			run.Do("GetGameIcon.AddScoreToMenuTopic 12345.9");
 			Assert.Equal("12,345", Topic(1).playerScoreText.text);
 			Assert.True(string.IsNullOrEmpty(Topic(2).playerScoreText.text));
+			Assert.Equal(12345f, UIManagerGamePlay.instance.playerScoreFloatinSubject);
+			run.Do("icon1.OnClick");
+			Assert.Equal("12,345", Topic(1).playerScoreText.text);
+			Assert.Equal(12345f, UIManagerGamePlay.instance.playerScoreFloatinSubject);
 		}
 	}
 }
