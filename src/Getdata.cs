@@ -23,7 +23,7 @@ public class GetData : MonoBehaviour {
 	}
 
 	public void Update () {
-		// Overwrites the first score with DDDD every frame; throws if scorePlayer is empty.
-		scorePlayer[0].GetComponent<PlayerFBProfile>().playerScoreFloat = DDDD;
+		// Shows the first score in DDDD every frame; throws if scorePlayer is empty.
+		DDDD = (int)scorePlayer[0].GetComponent<PlayerFBProfile>().playerScoreFloat;
 	}
 }

@@ -312,6 +312,7 @@ public partial class PlayerGamePlay : NetworkBehaviour {
     [ClientRpc]
     public void RpcKickPlayer()
     {
+        if (!isLocalPlayer) return;
         FacebookManager.Instance.FBLogOut();
         UIManagerGamePlay.instance.ErrorPopUp("มีผู้ใช้บัญชี facebook ของคุณ ผู้เล่นจะออกจากเกม โดยอัตโนมัติ", 50);
     }
@@ -683,7 +684,7 @@ public partial class PlayerGamePlay : NetworkBehaviour {
             {
                 imageList.Add(null);
             }
-
+            www.Dispose();
         }
         else
         {

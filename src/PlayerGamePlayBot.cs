@@ -147,6 +147,8 @@ public class PlayerGamePlayBot : NetworkBehaviour
             return;
         }
         indexQuestionOnClient = 0;
+        questionList.Clear();
+        imageList.Clear();
         playerSocre.CmdResetScore();
         InvokeRepeating("StartLoadQuestion", 0.1f, 1.0f);
     }
@@ -193,6 +195,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
             UIManagerGamePlay.instance.ShowNextQuestion();
             print("CountWaitinTime");
             CancelInvoke("CountWaitinTime");
+            return;
         }
         waitingTime--;
         UIManagerGamePlay.instance.ShowCountWaitingTime(waitingTime);
@@ -332,6 +335,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
 
             Dictionary<string, object> dic = new Dictionary<string, object>();
             dic = Facebook.MiniJSON.Json.Deserialize(www.text) as Dictionary<string, object>;
+            if (www.error != null || dic == null) yield break;
 
             List<object> dbResult = new List<object>();
             dbResult = dic["result"] as List<object>;
@@ -429,6 +433,7 @@ public class PlayerGamePlayBot : NetworkBehaviour
             imageList.Add(null);
             stringList.Add(url);
         }
+        www.Dispose();
         yield return null;
 
     }

@@ -319,6 +319,7 @@ public class PlayerScore : NetworkBehaviour {
     [Command]
 	public void CmdResetScore()
 	{
+		playerScoreFloat = 0;
 		UpdateScoreText ();
 	}
 
@@ -352,6 +353,7 @@ public class PlayerScore : NetworkBehaviour {
     [Command]
 	public void CmdSetPlayerScore(float _realName)
 	{
+		_realName = Mathf.Clamp(_realName, 0, 13); // the seconds left on a question, 13 at most
 		playerScoreFloat = playerScoreFloat + ( _realName * 5 + 50 );
 	}
 

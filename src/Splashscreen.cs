@@ -250,7 +250,7 @@ LuQGmlXbCqwCFJhpTUai
 		// The company logo stays up for half of splashscreenTime. For example, 4 seconds gives a
 		// 2-second wait.
 		yield return new WaitForSeconds (splashscreenTime / 2);
-		logoCompany.SetActive (true);
+		logoCompany.SetActive (false);
 	}
 	// Use this for initialization
 	void Start ()

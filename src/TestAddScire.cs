@@ -9,15 +9,15 @@ public class TestAddScire : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Posts one score for a fixed profile id and subject; the float is sent as its string form, so
-	/// the server receives whatever the current culture's ToString produces.
+	/// Posts one score for a fixed profile id and subject; the float is sent with a dot for decimals,
+	/// whatever the device's culture.
 	/// </summary>
 	public IEnumerator AddScore (ObscuredFloat _newScore){
 		string url = "https://quiz.example/fan.php?";  
 		WWWForm form = new WWWForm(); 
 		form.AddField("type", "add_score"); 
 		form.AddField("id_facebook", "100000000000001"); 
-		form.AddField("score", _newScore.ToString()); 
+		form.AddField("score", ((float)_newScore).ToString(System.Globalization.CultureInfo.InvariantCulture)); 
 		form.AddField("subject", "Topic_004");
 		using (WWW www = new WWW(url,form))  
 		{ 

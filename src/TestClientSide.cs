@@ -60,8 +60,7 @@ public class TestClientSide : NetworkBehaviour {
 	public string sHostName = "localhost";
 
 	/// <summary>
-	/// The client is created and the init message sent during Awake, before any connection has
-	/// completed.
+	/// The client is created during Awake; the init message goes once its connection completes.
 	/// </summary>
 	void Awake ()
 	{
@@ -75,9 +74,8 @@ public class TestClientSide : NetworkBehaviour {
 		Debug.Log ("InitialiseClient");
 		client = new NetworkClient();
 		client.Connect(sHostName, iServerPort);
-		// Registers under message type 100, which differs from the 12 used for sending.
-		client.RegisterHandler(INIT_MSG_IDD, OnConnected);
-		SendNetInitMsg();
+		client.RegisterHandler(MsgType.Connect, OnConnected);
+		client.RegisterHandler(sNetVersion, ReceiveNetInitResult);
 	}
 	public void SendNetInitMsg()
 	{
@@ -101,7 +99,7 @@ public class TestClientSide : NetworkBehaviour {
 	void OnConnected(NetworkMessage netMsg)
 	{
 		Debug.Log("Client connected");
-
+		SendNetInitMsg();
 	}
 	void OnConnectedToServer()
 	{

@@ -32,6 +32,7 @@ public class TestLoadAddScore : MonoBehaviour {
             yield return www;
             if (www.error != null)
             {
+				print (www.error);
             }
             else
             {

@@ -49,6 +49,7 @@ public class TestLoadPng : MonoBehaviour {
 		{
 			print( "BIG error :" + www.error);
 		}	
+		www.Dispose();
 	}
 
 	IEnumerator downloadImg2( string _url )
@@ -73,6 +74,7 @@ public class TestLoadPng : MonoBehaviour {
 		{
 			print( "BIG error :" + www.error);
 		}	
+		www.Dispose();
 	}
 	IEnumerator downloadImg3( string _url )
 	{
@@ -93,6 +95,7 @@ public class TestLoadPng : MonoBehaviour {
 		{
 			print( "BIG error :" + www.error);
 		}	
+		www.Dispose();
 	}
 
 }

@@ -252,6 +252,7 @@ public class UIManagerGamePlay : MonoBehaviour {
     /// </summary>
     IEnumerator SplashScreen() {
         _doit = true;
+        timeOut = 2000;
         float barLoad = 0;
         barLoad = 0;
         loginButtons.SetActive(false);
@@ -295,8 +296,9 @@ public class UIManagerGamePlay : MonoBehaviour {
                 timeOut--;
             }
             else {
-                // When the frame budget runs out, the splash is started again and icon loading is
-                // retried, with an error popup shown for 300 s.
+                // When the frame budget runs out, the splash is started again with a new budget and
+                // icon loading is retried, with an error popup shown for 300 s; this pass ends, and
+                // leaves _doit to the new one.
                 StartCoroutine(SplashScreen());
                 ErrorPopUp("พบข้อผิดพลาดในการอัพเดทข้อมูล", 300f);
                 StartCoroutine(GetGameIcon.instance.LoadIcon());
@@ -304,7 +306,7 @@ public class UIManagerGamePlay : MonoBehaviour {
                                                     "SplashScreen",
                                                     "พบข้อผิดพลาดในการอัพเดทข้อมูล",
                                                     1);
-                _doit = false;
+                yield break;
             }
             yield return null;
         }
@@ -817,12 +819,13 @@ public class UIManagerGamePlay : MonoBehaviour {
     }
 
     /// <summary>
-    /// Empty or "-" gives 0. Other text goes through float.Parse, which uses the current culture
-    /// and throws on non-numeric input. Example: "12.5" gives 12.5.
+    /// Empty or "-" gives 0. Other text goes through float.Parse with the server's dotted
+    /// decimals, whatever the device's culture, and throws on non-numeric input. Example: "12.5"
+    /// gives 12.5.
     /// </summary>
     public void SetPlayerScoreInTopic(string _score) {
         if (!string.IsNullOrEmpty(_score) && _score != "-") {
-            playerScoreFloatinSubject = float.Parse(_score);
+            playerScoreFloatinSubject = float.Parse(_score, System.Globalization.CultureInfo.InvariantCulture);
         }
         else {
             playerScoreFloatinSubject = 0;

@@ -11,17 +11,17 @@ using Xunit;
 public class ComponentTests
 {
 	[Fact]
-	public void ServerLogsEachConnectionAndClientSendsNetInit()
+	public void ServerLogsEachConnectionAndClientSendsNetInitOnceConnected()
 	{
 		using (var run = new GameRun(start: false)) {
 			run.Do("add TestServertSide");
-			run.Do("add TestClientSide");
+			Assert.DoesNotContain("SendNetInitMsg", run.Do("add TestClientSide")); // nothing listens on 4000
 			run.Do("set TestClientSide.iServerPort 8888");
 			string log = run.Do("TestClientSide.InitialiseClient") + run.Do("TestClientSide.InitialiseClient");
 			Assert.True(TestClientSide.Instance.client.isConnected);
-			Assert.Equal(2, log.Split('\n').Count(l => l.Trim() == "Client connected"));
+			Assert.Equal(4, log.Split('\n').Count(l => l.Trim() == "Client connected")); // the server's and the client's
 			// The server has no handler for 12: the message arrives and is reported unknown.
-			Assert.Contains("Unknown message ID 12", log);
+			Assert.Equal(2, Regex.Matches(log, "Unknown message ID 12").Count);
 		}
 	}
 
@@ -75,6 +75,24 @@ public class ComponentTests
 			Assert.Contains("box2: \"two\nlines\"", run.Screen.Replace("\r", ""));
 			run.Do("NickNameSaver.SaveNickName");
 			Assert.Equal("FFFFFFFFFFF", Backend.BackendData.FindUser("100000000000000").nickname);
+		}
+	}
+
+	[Fact]
+	public void ScoresKeepTheirDottedDecimalsOnACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		using (var run = new GameRun()) try {
+			run.Wait(20);
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			UIManagerGamePlay.instance.SetPlayerScoreInTopic("1300.5");
+			Assert.Equal(1300.5f, UIManagerGamePlay.instance.playerScoreFloatinSubject);
+			Backend.BackendData.Topics.Add(new Backend.Topic { id = "Topic_004" });
+			run.Do("add TestAddScire");
+			run.Do("TestAddScire.AddScore 120.5");
+			Assert.Equal(120, Backend.BackendData.Score(Backend.BackendData.FindUser("100000000000001"), "Topic_004"));
+		} finally {
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 
@@ -145,7 +163,7 @@ public class ComponentTests
 			go.SetActive(true);
 			Assert.Equal(new[] { 10f, 11f }, data.cloneScorePlayer.Select(c => c.playerScoreFloat));
 			run.Wait(0.1f);
-			Assert.Equal(7f, data.scorePlayer[0].GetComponent<PlayerFBProfile>().playerScoreFloat);
+			Assert.Equal((10f, 10), (data.scorePlayer[0].GetComponent<PlayerFBProfile>().playerScoreFloat, data.DDDD));
 		}
 	}
 

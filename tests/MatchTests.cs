@@ -243,6 +243,19 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void AKickLogsOutOnlyThePlayerItIsSentFor()
+	{
+		using (var run = Join()) {
+			Window(0);
+			PlayerGamePlay bot = GameObject.FindGameObjectsWithTag("Player").Select(p => p.GetComponent<PlayerGamePlay>()).First(p => p != Player);
+			bot.RpcKickPlayer();
+			Assert.True(Facebook.Unity.FB.IsLoggedIn);
+			Player.RpcKickPlayer();
+			Assert.False(Facebook.Unity.FB.IsLoggedIn);
+		}
+	}
+
+	[Fact]
 	public void PlayerGamePlayBotRunsItsOwnFlowAsThePlayerScript()
 	{
 		using (var run = new GameRun(fbUser: Me)) {
@@ -270,6 +283,9 @@ public class MatchTests
 			Assert.Equal(player.questionList[1].question, Shown(player.questionList[1]));
 			Until(() => run.Log.Contains("GameOber"));
 			Assert.Equal(9, player.indexQuestionOnClient);
+			player.RpcLoadGamePlay(); // the next match in the same room
+			run.Wait(2);
+			Assert.Equal((10, 10), (player.questionList.Count, player.imageList.Count));
 		}
 	}
 }

@@ -117,4 +117,19 @@ public class StartUpTests
 			Assert.True(UIManagerGamePlay.instance.loginButtons.activeInHierarchy);
 		}
 	}
+
+	[Fact]
+	public void IconsPastTheSplashsBudgetStartTheSplashAgainUntilTheyAnswer()
+	{
+		using (var run = new GameRun()) {
+			while (GameRun.Find<UIManagerGamePlay>() == null) run.Wait(EngineHost.FrameTime);
+			string backend = Environment.GetEnvironmentVariable("WWW_HOST");
+			Environment.SetEnvironmentVariable("WWW_HOST", null);
+			run.Wait(50); // 7 s, then 2,000 frames of 0.02 s
+			Assert.Equal("พบข้อผิดพลาดในการอัพเดทข้อมูล", UIManagerGamePlay.instance.errorPopUpText.text);
+			Environment.SetEnvironmentVariable("WWW_HOST", backend);
+			run.Wait(20);
+			Assert.True(UIManagerGamePlay.instance.loginButtons.activeInHierarchy);
+		}
+	}
 }

@@ -31,6 +31,11 @@ namespace UnityEngine
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }
 
+    public static class Mathf
+    {
+        public static float Clamp(float value, float min, float max) => System.Math.Clamp(value, min, max);
+    }
+
     public enum KeyCode { Home, Menu, L }
 
     public static class Input
