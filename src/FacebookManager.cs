@@ -470,7 +470,8 @@ public class FacebookManager : MonoBehaviour
                 print(www.error);
                 yield break;
             }
-            playerImage.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            Texture2D texture = www.texture;
+            playerImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
     }
 
@@ -594,14 +595,14 @@ public class FacebookManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the list and starts it with the player's own id. It also lowers isDoneGetFriend,
-    /// which only the paging callbacks raise again.
+    /// Waits for a login, then clears the list and starts it with the player's own id. It also
+    /// lowers isDoneGetFriend, which only the paging callbacks raise again.
     /// </summary>
     private IEnumerator GetFriendId()
     {
-        if (!FB.IsLoggedIn)
+        while (!FB.IsLoggedIn)
         {
-            yield break;
+            yield return null;
         }
 
         _friendId.Clear();
@@ -620,7 +621,7 @@ public class FacebookManager : MonoBehaviour
         IDictionary<string, object> result = iresult.ResultDictionary;
         if (result != null)
         {
-            var data = result["data"] as List<object>;
+            var data = result.ContainsKey("data") ? result["data"] as List<object> : null;
             if (data != null)
             {
                 for (int i = 0; i < data.Count; i++)

@@ -90,8 +90,13 @@ public class GetNickName : MonoBehaviour {
 		// Leaving early here keeps the waiting indicator shown.
 		if(!FB.IsLoggedIn)
 			yield break;
-		if (string.IsNullOrEmpty (FacebookManager.Instance.faceBookId))
+		// Without the id yet, the indicator and the wait are cleared so that a later open tries again.
+		if (string.IsNullOrEmpty (FacebookManager.Instance.faceBookId)) {
+			nextUpdate = DateTime.UtcNow;
+			if (nicknameWaiting != null)
+				nicknameWaiting.SetActive (false);
 			yield break;
+		}
 
 		string url = URLManager.instance.mainURL; 
 

@@ -216,10 +216,9 @@ public class GetTopic : MonoBehaviour
 								}
 							}
 							
-							if (subDict.ContainsKey ("nickname")) {
-								// Indexed by i, not countname, so nicknames can land on the wrong
-								// profile if an entry has no id_facebook.
-								profile [i].playerNickName.text = subDict ["nickname"].ToString ();
+							if (subDict.ContainsKey ("nickname") && subDict.ContainsKey ("id_facebook")) {
+								// The nickname goes to the slot this entry's id_facebook just took.
+								profile [countname - 1].playerNickName.text = subDict ["nickname"].ToString ();
 							}
 							
 							if (subDict.ContainsKey ("rank")) {

@@ -34,7 +34,7 @@ public class PlayerFBProfile : MonoBehaviour {
 
 	/// <summary>
 	/// The picture is fetched only when isLoadNet is set; DownloadImage returns early while
-	/// isAlreadyLoadImage is true, so a second enable does not fetch again.
+	/// isAlreadyLoadImage is true, so a second enable fetches again only if the picture was cleared.
 	/// </summary>
 	void OnEnable()
 	{
@@ -54,6 +54,7 @@ public class PlayerFBProfile : MonoBehaviour {
 			if (playerImage.gameObject.activeSelf)
 			{
 				playerImage.sprite = null;
+				isAlreadyLoadImage = false;
 			}
 		}
 	}
@@ -154,7 +155,8 @@ public class PlayerFBProfile : MonoBehaviour {
 				isAlreadyLoadImage = false;
 				yield break;
 			}
-			playerImage.sprite = Sprite.Create( www.texture, new Rect( 0, 0, www.texture.width, www.texture.height ), new Vector2( 0.5f, 0.5f ) );
+			Texture2D texture = www.texture;
+			playerImage.sprite = Sprite.Create( texture, new Rect( 0, 0, texture.width, texture.height ), new Vector2( 0.5f, 0.5f ) );
 		}
 	}
 
@@ -194,7 +196,8 @@ public class PlayerFBProfile : MonoBehaviour {
 				}		
 				// Pivot is the bottom-left corner with 128 pixels per unit, unlike the centered
 				// pivot used for the other pictures.
-				playerImage.sprite = Sprite.Create( www.texture, new Rect( 0, 0, www.texture.width, www.texture.height), new Vector2(0.0f,0.0f),128f );
+				Texture2D texture = www.texture;
+				playerImage.sprite = Sprite.Create( texture, new Rect( 0, 0, texture.width, texture.height), new Vector2(0.0f,0.0f),128f );
 
 			}
 		}

@@ -33,8 +33,8 @@ public class PlayerRanking : MonoBehaviour {
 
 	public Text playerName;
 	public Text playerNickName;
-	Text playerScore;
-	Text playerRank;	
+	public Text playerScore;
+	public Text playerRank;	
 	public GameObject hilight;
 	Sprite playerImage2;
 	private string dataPath;
@@ -126,8 +126,6 @@ public class PlayerRanking : MonoBehaviour {
 			pRank = "-";
 		}
 		fbId = FacebookManager.Instance.faceBookId;
-		// playerScore and playerRank are private and never assigned in this class, so this block
-		// runs only once they are set elsewhere.
 		if (playerScore != null && isOpenObject)
 		{
 			// int.Parse throws on empty or non-numeric scores; "N0" adds group separators, e.g.
@@ -268,7 +266,8 @@ public class PlayerRanking : MonoBehaviour {
 				yield break;
 			}
 			print("playerImage" ); 
-			playerImage.sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0.5f, 0.5f));
+			Texture2D texture = www.texture;
+			playerImage.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
 		}
 	}
 }

@@ -252,14 +252,12 @@ public class RankingManager:MonoBehaviour
 
 	IEnumerator GetFriendId()
 	{
-		if (!Facebook.Unity.FB.IsLoggedIn) { yield break; }
+		while (!Facebook.Unity.FB.IsLoggedIn) { yield return null; }
 
 		// The list is rebuilt each time and starts with the player's own id, so the friend ranking
 		// includes the player.
 		_friendId.Clear();
 		_friendId.Add(FacebookManager.Instance.faceBookId);
-		// If login is missing, the method exits before this line, leaving the flag at its previous
-		// value.
 		isDoneGetFriend = false;
 		Facebook.Unity.FB.API("me/friends", Facebook.Unity.HttpMethod.GET, GetFriendCallBack);
 	}
@@ -269,9 +267,8 @@ public class RankingManager:MonoBehaviour
 		var dict = iresult.ResultDictionary;
 	    if (dict != null)
       {
-			// A missing "data" key throws here instead of yielding null, because the dictionary
-			// indexer is used.
-			List<object> contacts = dict["data"] as List<object>;
+			// An error reply has no "data" key and ends the list with the ids gathered so far.
+			List<object> contacts = dict.ContainsKey("data") ? dict["data"] as List<object> : null;
 			if (contacts != null) 
 			{
 				for (int i = 0; i < contacts.Count; i++)

@@ -149,7 +149,8 @@ using UnityEngine.UI;
 				this.isAlreadyLoadImage = false;
 				yield break;
 			}
-			playerImage.sprite = Sprite.Create (www.texture,new Rect(0,0,www.texture.width,www.texture.height),new Vector2(0.5f,0.5f));  
+			Texture2D texture = www.texture;
+			playerImage.sprite = Sprite.Create (texture,new Rect(0,0,texture.width,texture.height),new Vector2(0.5f,0.5f));  
 		}  
 	}
 

@@ -61,16 +61,18 @@ public class UIPopUp : MonoBehaviour {
 				if (dict != null && dict.ContainsKey ("data")) {
 					print ("03");
 					int createCount = 0;
+					// iOS runs as IPhonePlayer, while the entries and their keys name it "ios".
+					string os = Application.platform == RuntimePlatform.IPhonePlayer ? "ios" : Application.platform.ToString ().ToLower ();
 					List<object> dataArray = ( List<object>)dict["data"];
 					for (int i = 0; i < dataArray.Count; i++) {
 						Dictionary<string, object> subDict = (Dictionary<string, object>)dataArray [i];
 						print ("04");
 						if (subDict.ContainsKey ("platform")) {
 							// Platform is a list separated by '|'; an entry is kept when any part
-							// appears, case-insensitively, in the runtime platform name, so
-							// "android|ios" matches Android.
+							// appears, case-insensitively, in the platform name, so "android|ios"
+							// matches Android and iOS.
 							string [] platform = subDict ["platform"].ToString ().Split ('|');
-							int index = Array.FindIndex (platform, t => Application.platform.ToString().ToLower().Contains(t.ToLower()));
+							int index = Array.FindIndex (platform, t => os.Contains(t.ToLower()));
 							if (index == -1)
 								continue;
 						}
@@ -80,17 +82,17 @@ public class UIPopUp : MonoBehaviour {
 							
 							string image = subDict ["image_default"].ToString();
 
-							// Android image and link override the defaults only when present and
-							// non-empty, whatever the current platform.
-							if (subDict.ContainsKey ("image_android") && !string.IsNullOrEmpty(subDict ["image_android"].ToString() )) {
-								image = subDict ["image_android"].ToString();
+							// The platform's own image and link override the defaults only when
+							// present and non-empty.
+							if (subDict.ContainsKey ("image_" + os) && !string.IsNullOrEmpty(subDict ["image_" + os].ToString() )) {
+								image = subDict ["image_" + os].ToString();
 							}
 
 							// Read without ContainsKey, so an entry lacking link_default throws
 							// here.
 							string link = subDict ["link_default"].ToString();
-							if (subDict.ContainsKey ("link_android")&& !string.IsNullOrEmpty(subDict ["link_android"].ToString() )) {
-								link = subDict ["link_android"].ToString();
+							if (subDict.ContainsKey ("link_" + os)&& !string.IsNullOrEmpty(subDict ["link_" + os].ToString() )) {
+								link = subDict ["link_" + os].ToString();
 							}
 							// Children are reused in order, and a new prefab instance is added
 							// only when every existing one is filled.

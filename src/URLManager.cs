@@ -40,10 +40,9 @@ public class URLManager : MonoBehaviour
 		}
 
 		DontDestroyOnLoad (gameObject);
-		// Both loads start in the same frame; LoadURLManager2 builds its address from
-		// imageURLGamePlay before either has finished.
+		// LoadURLManager2 starts LoadURLManager once it has finished, so the two never overwrite
+		// the same fields in a race and the platform file's values are the final ones.
 		StartCoroutine (LoadURLManager2());
-		StartCoroutine (LoadURLManager (  ));
 	}
 
 	public void ReLoadURLManager(){
@@ -125,8 +124,8 @@ public class URLManager : MonoBehaviour
 			if (www.error != null) {
 				Debug.Log ( " LoadURLManager2 : "+ www.error);
 			}else{
-				// Parses the same keys as LoadURLManager; whichever coroutine finishes last sets
-				// the final values.
+				// Parses the same keys as LoadURLManager, which runs next and sets the final
+				// values.
 				var dict = Json.Deserialize (www.text) as Dictionary<string, object>;					
 				if (dict != null && dict.ContainsKey ("data")) {
 					List<object> dataArray = ( List<object>)dict["data"];
@@ -163,6 +162,6 @@ public class URLManager : MonoBehaviour
 			}
 
 		}
-
+		StartCoroutine (LoadURLManager (  ));
 	}
 }

@@ -62,6 +62,7 @@ public class ComponentTests
 	public void ScorePostsPrintRepliesAndNicknameIsSaved()
 	{
 		using (var run = new GameRun()) {
+			run.Wait(20);
 			string nickname = Backend.BackendData.FindUser("100000000000001").nickname;
 			run.Do("add TestAddScire");
 			Assert.Contains("\"nickname\":\"" + nickname + "\"", run.Do("TestAddScire.AddScore 120.5"));
