@@ -190,6 +190,19 @@ public class ComponentTests
 			run.Wait(1);
 			Assert.Equal(("imageDefaults", ""), (top.playerImage.sprite.name, top.playerName.text));
 
+			// A seat that loads its own picture loads it again on each enable after a disable cleared it.
+			run.Do("add PlayerFBProfile");
+			var seat = GameObject.Find("PlayerFBProfile").GetComponent<PlayerFBProfile>();
+			run.Do("set PlayerFBProfile.fbId 100000000000003");
+			run.Do("set PlayerFBProfile.isLoadNet true");
+			for (int i = 0; i < 2; i++) {
+				seat.gameObject.SetActive(false);
+				Assert.Null(seat.playerImage.sprite);
+				seat.gameObject.SetActive(true);
+				run.Wait(1);
+				Assert.NotNull(seat.playerImage.sprite);
+			}
+
 			run.Do("add SetUpNickNamePopUp");
 			var popUp = GameObject.Find("SetUpNickNamePopUp");
 			run.Do("SetUpNickNamePopUp.SetUpData Bob Football 1,200");

@@ -72,6 +72,23 @@ public class RankingTests
 	}
 
 	[Fact]
+	public void AGuestWhoOpensTheFriendRankingsGetsThemOnSigningIn()
+	{
+		using (var run = Start()) {
+			run.Do("FacebookManager.FBLogOut");
+			run.Do("FacebookManager.GuestLogin Guest");
+			run.Do("FacebookManager.GetShowFriendRanking");
+			run.Do("RankingManager.ShowFriendRankingButton");
+			run.Wait(1);
+			run.Do("FacebookManager.FBlogin");
+			run.Wait(1);
+			Assert.Equal(Friends, FacebookManager.Instance._friendId);
+			Assert.Equal("มือใหม่", FacebookManager.Instance._playerRanking[0].playerNickName.text);
+			Assert.Equal(new[] { Me }.Concat(Friends), RankingManager.instance._friendId);
+		}
+	}
+
+	[Fact]
 	public void RankingManagerFriendRankingsFillTheirRows()
 	{
 		using (var run = Start()) {
@@ -143,6 +160,20 @@ public class RankingTests
 			row.SetupData(Me, "Quiz King", "1", "2", "3", "10", "0", "0", "0", "", "250");
 			Assert.DoesNotContain(new[] { row.iconRank1, row.iconRank2, row.iconRank3 }, b => b.activeSelf);
 			Assert.All(new[] { row.iconText1, row.iconText2, row.iconText3 }, t => Assert.Equal("<99", t.text));
+		}
+	}
+
+	[Fact]
+	public void LoginPlayerRowShowsScoreRankAndPicture()
+	{
+		using (var run = Start()) {
+			run.Do("UIManagerGamePlay.ShowRankingPanel");
+			PlayerRanking row = RankingManager.instance._worldRanking[0];
+			row.SetupLoginPlayerData("12345", "0");
+			run.Wait(1);
+			Assert.Contains("playerScore: \"12,345\"\n          playerRank: \"-\"", run.Screen.Replace("\r", ""));
+			Assert.Equal("Somchai Jaidee", row.playerName.text);
+			Assert.NotNull(row.playerImage.sprite);
 		}
 	}
 

@@ -175,6 +175,22 @@ public class SignInTests
 	}
 
 	[Fact]
+	public void NicknameListBeforeTheIdIsLoadedLeavesNoWait()
+	{
+		string data = GameRun.DataFile(d => d["version"][0]["brokenarrow"] = "brokenarrow");
+		using (var run = new GameRun(fbUser: Somchai, dataFile: data)) {
+			run.Wait(20);
+			// With brokenarrow the sign-in loads no profile, so the id stays empty.
+			run.Do("FacebookManager.FBlogin");
+			Assert.True(FB.IsLoggedIn && string.IsNullOrEmpty(Fb.faceBookId));
+			OpenList(run);
+			Assert.False(GetNickName.instance.nicknameWaiting.activeSelf);
+			Assert.True(GetNickName.instance.nextUpdate <= DateTime.UtcNow);
+		}
+		File.Delete(data);
+	}
+
+	[Fact]
 	public void ChoosingANicknameSavesAndShowsIt()
 	{
 		using (var run = SignedIn()) {
