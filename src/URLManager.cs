@@ -52,8 +52,8 @@ public class URLManager : MonoBehaviour
 	public IEnumerator LoadURLManager()
 	{
 		
-		// The Android address is loaded on every platform; mainURLiOStxt is not read here.
-		string loadVersion  = mainURLAndroidtxt + urlTick;
+		// iOS loads its own file; every other platform loads the Android one.
+		string loadVersion  = (Application.platform == RuntimePlatform.IPhonePlayer ? mainURLiOStxt : mainURLAndroidtxt) + urlTick;
 
 
 
