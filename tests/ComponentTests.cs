@@ -62,6 +62,7 @@ public class ComponentTests
 	public void ScorePostsPrintRepliesAndNicknameIsSaved()
 	{
 		using (var run = new GameRun()) {
+			run.Wait(20);
 			string nickname = Backend.BackendData.FindUser("100000000000001").nickname;
 			run.Do("add TestAddScire");
 			Assert.Contains("\"nickname\":\"" + nickname + "\"", run.Do("TestAddScire.AddScore 120.5"));
@@ -206,6 +207,19 @@ public class ComponentTests
 			run.Do("TopPlayerProfile.SetUpProfileByFbId");
 			run.Wait(1);
 			Assert.Equal(("imageDefaults", ""), (top.playerImage.sprite.name, top.playerName.text));
+
+			// A seat that loads its own picture loads it again on each enable after a disable cleared it.
+			run.Do("add PlayerFBProfile");
+			var seat = GameObject.Find("PlayerFBProfile").GetComponent<PlayerFBProfile>();
+			run.Do("set PlayerFBProfile.fbId 100000000000003");
+			run.Do("set PlayerFBProfile.isLoadNet true");
+			for (int i = 0; i < 2; i++) {
+				seat.gameObject.SetActive(false);
+				Assert.Null(seat.playerImage.sprite);
+				seat.gameObject.SetActive(true);
+				run.Wait(1);
+				Assert.NotNull(seat.playerImage.sprite);
+			}
 
 			run.Do("add SetUpNickNamePopUp");
 			var popUp = GameObject.Find("SetUpNickNamePopUp");
